@@ -18,8 +18,7 @@ namespace Mellelix.Tests.Financials_Tests
     ///This is a test class for CBMainViewModel and is intended
     ///to contain all CBMainViewModel Unit Tests
     ///</summary>
-    [TestClass]
-    public class CashbookMain_Tests : TestBase
+    public partial class CashbookMain_Tests : TestBase
     {
         /// <summary>
         /// Create a Foreign Currency Cashbook Receipt Posted Statement Line With Debit to a Bank Account with a different currency

@@ -12,7 +12,6 @@ using Mellelix.CommonUtilities;
 
 namespace Mellelix.Tests.Financials_Tests
 {
-    [TestClass]
     public partial class CashbookMain_Tests : TestBase
     {
         #region Cashbook Bank Lodgement

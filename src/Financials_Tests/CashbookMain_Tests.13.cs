@@ -13,8 +13,7 @@ using System.Threading;
 
 namespace Mellelix.Tests.Financials_Tests
 {
-    [TestClass]
-    public class CashbookMain_Tests : TestBase
+    public partial class CashbookMain_Tests : TestBase
     {
         // Helper Function
         public static void BaseToForeignCurrencyPostStatementLineDebit_Helper(CbBankRecViewModel vm, out DateTime testDate, out DOFinAccountGL foreignAccount)

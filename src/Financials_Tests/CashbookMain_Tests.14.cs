@@ -20,8 +20,7 @@ namespace Mellelix.Tests.Financials_Tests
     /// <summary>
     /// CashbookMain Unit Tests
     /// </summary>
-    [TestClass]
-    public class CashbookMain_Tests : TestBase
+    public partial class CashbookMain_Tests : TestBase
     {
         #region Invoice Match Payment Tests
 

@@ -14,8 +14,7 @@ namespace Mellelix.Tests.Financials_Tests
     using Mellelix.DataObjects.Financials;
     
 
-    [TestClass()]
-    public class CashbookMain_Tests : Mellelix.Tests.Bases.TestBase
+    public partial class CashbookMain_Tests : Mellelix.Tests.Bases.TestBase
     {
     #region Foreign Currency
 

@@ -16,8 +16,7 @@ namespace Mellelix.Tests.Financials_Tests
     /// These are tests for the bank reconciliation view model, grouped under the "Cashbook"
     /// category.
     /// </summary>
-    [TestClass]
-    public class CashbookMain_Tests : TestBase
+    public partial class CashbookMain_Tests : TestBase
     {
         /// <summary>
         /// Set up a view model to the basic defaults

@@ -17,8 +17,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace Mellelix.Tests.Financials_Tests
 {
-	[TestClass]
-	public class CashbookMain_Tests : TestBase
+	public partial class CashbookMain_Tests : TestBase
 	{
 		[TestMethod]
 		[TestCategory("Cashbook")]

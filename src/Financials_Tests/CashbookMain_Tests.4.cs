@@ -15,8 +15,7 @@ namespace Mellelix.Tests.Financials_Tests
     /// It then sets IsReconciled and IsPosted by hand and checks either SplitCommand.CanExecute or
     /// the effect of reconcile-all or unreconcile-all.
     /// </summary>
-    [TestClass]
-    public class CashbookMain_Tests :TestBase
+    public partial class CashbookMain_Tests :TestBase
     {
         /// <summary>
         /// Invalid transaction.

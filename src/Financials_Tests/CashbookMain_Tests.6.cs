@@ -17,8 +17,7 @@ namespace Mellelix.Tests.Financials_Tests
     /// InfEditableValidatingViewModelBase, so queued dialog responses must be enqueued before the
     /// command that shows the dialog.
     /// </summary>
-    [TestClass]
-    public class CashbookMain_Tests : TestBase
+    public partial class CashbookMain_Tests : TestBase
     {
 
         [TestCategory("Cashbook")]

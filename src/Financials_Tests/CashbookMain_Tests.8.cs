@@ -14,8 +14,7 @@ namespace Mellelix.Tests.Financials_Tests
     /// <summary>
     /// Summary description for CashbookMain_Tests
     /// </summary>
-    [TestClass]
-    public class CashbookMain_Tests : TestBase
+    public partial class CashbookMain_Tests : TestBase
     {
         #region Tax Type Tests
         /// <summary>

@@ -19,8 +19,7 @@ namespace Mellelix.Tests.Products_Tests
     /// Tests for manual sales of the Super400 kitset. Each test builds its own two sites and
     /// kitset, so the tests share no state through local variables.
     /// </summary>
-    [TestClass()]
-    public class ProductsKitsets_Tests : Tests.Bases.ProductTestBase
+    public partial class ProductsKitsets_Tests : Tests.Bases.ProductTestBase
     {
        
 

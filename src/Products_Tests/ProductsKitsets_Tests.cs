@@ -18,7 +18,7 @@ using Mellelix.CommonUtilities.WPF;
 namespace Mellelix.Tests.Products_Tests
 {
     [TestClass]
-    public class ProductsKitsets_Tests : ProductTestBase
+    public partial class ProductsKitsets_Tests : ProductTestBase
     {
 
         #region Setup Tests

@@ -2,9 +2,7 @@ using System;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Cinch;
 using Mellelix.ViewModels;
-using Mellelix.ViewModels.Interfaces;
 using Mellelix.DataObjects.Transient;
-using Mellelix.CommonUtilities.WPF;
 using Mellelix.Tests.Bases;
 
 namespace Mellelix.Tests.StartupTests

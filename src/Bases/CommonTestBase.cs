@@ -1,0 +1,14 @@
+using Mellelix.ViewModels;
+
+namespace Mellelix.Tests.Bases
+{
+    /// <summary>The helpers that the area tests share.</summary>
+    public class CommonTestBase : TestBase
+    {
+        /// <summary>Lets `this.MainVM` reach the static main view model.</summary>
+        protected new MainViewModel MainVM
+        {
+            get { return TestBase.MainVM; }
+        }
+    }
+}
