@@ -1,7 +1,7 @@
 namespace Mellelix.ViewModels
 {
     /// <summary>The main window's view model.</summary>
-    public class MainViewModel : InfViewModelBase
+    public partial class MainViewModel : InfViewModelBase
     {
     }
 }
