@@ -16,12 +16,14 @@ namespace Mellelix.BFProxy
             FillProducts(db);
             FillCustomers(db);
             FillFixedAssets(db);
+            FillTaxRegions(db);
         }
 
         static partial void FillFinancials(DataStore db);
         static partial void FillProducts(DataStore db);
         static partial void FillCustomers(DataStore db);
         static partial void FillFixedAssets(DataStore db);
+        static partial void FillTaxRegions(DataStore db);
 
         private static void FillSecurity(DataStore db)
         {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Cinch;
 using Mellelix.CommonUtilities;
-using Mellelix.DataObjects.Common;
 using Mellelix.DataObjects.Financials;
 using Mellelix.ViewModels;
 using Mellelix.BFProxy;

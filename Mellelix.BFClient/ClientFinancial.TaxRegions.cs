@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using Mellelix.DataObjects.Financials;
+
+namespace Mellelix.BFClient
+{
+    public partial class ClientFinancial
+    {
+        public List<DOFinTaxRegion> GetTaxRegions()
+        {
+            return helper.Store.Query<DOFinTaxRegion>();
+        }
+
+        public DOFinTaxRegion SaveTaxRegion(DOFinTaxRegion taxRegion)
+        {
+            return taxRegion.TaxRegionID == 0 ? helper.Store.Insert(taxRegion) : helper.Store.Update(taxRegion);
+        }
+
+        public void DeleteTaxRegion(DOFinTaxRegion taxRegion)
+        {
+            helper.Store.Delete(taxRegion);
+        }
+
+        public DOFinTaxGroup SaveTaxGroup(DOFinTaxGroup taxGroup)
+        {
+            return helper.Store.Update(taxGroup);
+        }
+    }
+}

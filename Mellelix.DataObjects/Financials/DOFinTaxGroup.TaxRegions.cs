@@ -1,0 +1,7 @@
+namespace Mellelix.DataObjects.Financials
+{
+    public partial class DOFinTaxGroup
+    {
+        public int TaxRegionID { get; set; }
+    }
+}
