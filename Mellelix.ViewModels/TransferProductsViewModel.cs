@@ -1,0 +1,15 @@
+using Mellelix.DataObjects.Products;
+
+namespace Mellelix.ViewModels
+{
+    /// <summary>A transfer of stock from one location to another; it is made at the from-location.</summary>
+    public partial class TransferProductsViewModel : ProductTransactionViewModelBase
+    {
+        public TransferProductsViewModel() : base(ProductTransactionType.Transfer) { }
+
+        protected override ManageBaseProductsTransactionsViewModel CreateManageTransactionsViewModel(DOProductLocation location)
+        {
+            return new ManageTransferProductsTransactionsViewModel(location);
+        }
+    }
+}
