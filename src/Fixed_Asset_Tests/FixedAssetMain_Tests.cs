@@ -6,7 +6,6 @@ using Mellelix.BFClient;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
 using Mellelix.DataObjects.Bases;
-using Mellelix.DataObjects.Critieria;
 using Mellelix.DataObjects.FixedAsset;
 using Mellelix.DataObjects.Transient;
 using Mellelix.Tests.Bases;
