@@ -7,5 +7,8 @@ namespace Mellelix.DataObjects.Financials
         public int AccountID { get; set; }
         public string AccountCode { get; set; }
         public string Name { get; set; }
+
+        /// <summary>The bank details when the account is a bank account (filled on load, stored in its own table).</summary>
+        public DOFinAccountBank BankAccount { get; set; }
     }
 }

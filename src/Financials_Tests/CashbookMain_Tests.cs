@@ -3,10 +3,7 @@ using Mellelix.BFClient;
 using Mellelix.DataObjects;
 using Mellelix.DataObjects.Common;
 using Mellelix.DataObjects.Financials;
-using Mellelix.DataObjects.Utilities;
 using Mellelix.Tests.Bases;
-using Mellelix.Tests.Financials_Tests.Fakes;
-using Mellelix.Tests.Properties;
 using Mellelix.ViewModels;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
