@@ -5,7 +5,6 @@ using Mellelix.DataObjects.Financials;
 using Mellelix.Tests.Bases;
 using Mellelix.ViewModels;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using Mellelix.CommonUtilities.Helpers;
 using Cinch;
 
 namespace Mellelix.Tests.Financials_Tests

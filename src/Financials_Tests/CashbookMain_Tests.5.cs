@@ -4,8 +4,6 @@ using System.Linq;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Mellelix.BFClient;
 using Mellelix.DataObjects.Financials;
-using Mellelix.ViewModels.Financials;
-using MEFedMVVM.ViewModelLocator;
 using System.ComponentModel;
 using Cinch;
 using Mellelix.ViewModels;

@@ -8,7 +8,6 @@ using Cinch;
 using Mellelix.DataObjects.Financials;
 using Mellelix.DataObjects;
 using Mellelix.CommonUtilities;
-using Mellelix.CommonUtilities.CinchImplementations;
 
 namespace Mellelix.Tests.Financials_Tests
 {
