@@ -204,7 +204,6 @@ namespace Mellelix.BFClient
             {
                 journal.AuditNum = auditNum;
                 journal.DatePosted = now;
-                journal.TransactionDate = line.TransactionDate;
                 helper.Store.Insert(journal);
             }
             // The tax detail records the line's amount with the tax it contains.
@@ -257,7 +256,7 @@ namespace Mellelix.BFClient
             int auditNum = GetNextAuditNumber();
             DateTime now = DateTime.Now;
             foreach (DOFinJournal journal in helper.Store.Query<DOFinJournal>(x => x.AuditNum == line.AuditNum))
-                helper.Store.Insert(new DOFinJournal { AccountID = journal.AccountID, Debit = journal.Credit, Credit = journal.Debit, AuditNum = auditNum, DatePosted = now, TransactionDate = now });
+                helper.Store.Insert(new DOFinJournal { AccountID = journal.AccountID, Debit = journal.Credit, Credit = journal.Debit, AuditNum = auditNum, DatePosted = now });
             foreach (DOFinTaxDetail detail in helper.Store.Query<DOFinTaxDetail>(x => x.AuditNum == line.AuditNum))
                 helper.Store.Insert(new DOFinTaxDetail { AuditNum = auditNum, TaxGroupID = detail.TaxGroupID, TaxDate = now, TotalAmount = -detail.TotalAmount, TaxAmount = -detail.TaxAmount });
 

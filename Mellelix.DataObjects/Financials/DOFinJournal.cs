@@ -14,6 +14,5 @@ namespace Mellelix.DataObjects.Financials
         /// <summary>The number shared by every line of one posting.</summary>
         public int AuditNum { get; set; }
         public DateTime DatePosted { get; set; }
-        public DateTime TransactionDate { get; set; }
     }
 }
