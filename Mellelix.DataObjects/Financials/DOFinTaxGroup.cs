@@ -5,5 +5,16 @@ namespace Mellelix.DataObjects.Financials
         [Key]
         public int TaxGroupID { get; set; }
         public string TaxGroup { get; set; }
+        public TaxGroupType GroupType { get; set; }
+        public bool IsActive { get; set; }
+    }
+
+    public enum TaxGroupType
+    {
+        Standard,
+        ZeroRated,
+        Exempt,
+        /// <summary>GST paid to customs: the whole amount is tax.</summary>
+        Customs
     }
 }
