@@ -14,7 +14,11 @@ namespace Mellelix.ViewModels
         public enum TransactionOption
         {
             AddNew,
-            EditSelected
+            EditSelected,
+            CreateNew,
+            SaveOnly,
+            KeepExistingTransaction,
+            Yes_ShowTransactionAfterProccessing
         }
 
         public ManageBaseProductsTransactionsViewModel(DOProductLocation location)

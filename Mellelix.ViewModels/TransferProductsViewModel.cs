@@ -1,3 +1,4 @@
+using System.Windows.Input;
 using Mellelix.DataObjects.Products;
 
 namespace Mellelix.ViewModels
@@ -6,6 +7,12 @@ namespace Mellelix.ViewModels
     public partial class TransferProductsViewModel : ProductTransactionViewModelBase
     {
         public TransferProductsViewModel() : base(ProductTransactionType.Transfer) { }
+
+        /// <summary>Saves and posts the transfer: the stock moves from one location to the other.</summary>
+        public ICommand TransferCommand
+        {
+            get { return ProcessCommand; }
+        }
 
         protected override ManageBaseProductsTransactionsViewModel CreateManageTransactionsViewModel(DOProductLocation location)
         {
