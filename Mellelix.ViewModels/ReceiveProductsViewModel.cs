@@ -10,6 +10,12 @@ namespace Mellelix.ViewModels
         /// <summary>The serial numbers dialog of the selected line, while it is open.</summary>
         public AddEditSerialNumbersViewModel SerialNumbersVM { get; set; }
 
+        protected override void EditSerialNumbers()
+        {
+            SerialNumbersVM = new AddEditSerialNumbersViewModel();
+            ShowSerialNumbers(SerialNumbersVM);
+        }
+
         protected override ManageBaseProductsTransactionsViewModel CreateManageTransactionsViewModel(DOProductLocation location)
         {
             return new ManageReceiveProductsTransactionsViewModel(location);
