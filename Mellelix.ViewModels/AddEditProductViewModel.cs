@@ -58,8 +58,14 @@ namespace Mellelix.ViewModels
                 PricingLevels = CurrentClientHelper.ClientProducts.GetProductPricingLevels().Select(x => new ProductPricingLevelViewModel(x,
                     CurrentClientHelper.ClientProducts.GetProductPricingPromosByEntityID(x.PricingLevelID, value.ProductID, ProductPricingLevelType.PricingLevel, false, false))).ToList();
                 SelectedPricingLevel = null;
+                OnCurrentProductChanged();
             }
         }
+
+        partial void OnCurrentProductChanged();
+
+        /// <summary>After the product is saved: store what the screen's other tabs hold.</summary>
+        partial void OnProductSaved();
 
         private void AddPromoCode()
         {
@@ -89,6 +95,7 @@ namespace Mellelix.ViewModels
             try
             {
                 CurrentClientHelper.ClientProducts.SaveProduct(currentProduct);
+                OnProductSaved();
             }
             catch (ValidationException ex)
             {

@@ -44,6 +44,7 @@ namespace Mellelix.ViewModels
             _sessionObject.CurrentClientHelper = helper;
             _sessionObject.CurrentApplicationSettingContext = null;
             _sessionObject.CurrentUserSession = session;
+            Mediator.Instance.NotifyColleagues("Security.UserSignedIn", session);
         }
     }
 }

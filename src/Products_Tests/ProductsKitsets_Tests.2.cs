@@ -31,7 +31,7 @@ namespace Mellelix.Tests.Products_Tests
 
             product = MainVM.CurrentClientHelper.ClientProducts.SaveProduct(product);
 
-            ReceiveProductsViewModel receiveProductVM = Helper_ReceiveProductSingleItem(productCode, locationName1, qty: 3, cost: 100);
+            ReceiveProductsViewModel receiveProductVM = Helper_ReceiveProductSingleItem(productCode, locationName1, quantity: 3, rate: 100);
 
             // The responder is queued before SerialNumberCommand runs, because the test dialog
             // service answers each dialog from this queue in order. If it is queued after the
@@ -109,7 +109,7 @@ namespace Mellelix.Tests.Products_Tests
 
             // Quantity 1 with three serials is more serials than units, so the save is expected to
             // fail validation.
-            ReceiveProductsViewModel receiveProductVM = Helper_ReceiveProductSingleItem(productCode, locationName1, qty: 1, cost: 100);
+            ReceiveProductsViewModel receiveProductVM = Helper_ReceiveProductSingleItem(productCode, locationName1, quantity: 1, rate: 100);
 
             testUIVservice.ShowDialogResultResponders.Enqueue(new Func<bool>(() =>
             {
@@ -170,7 +170,7 @@ namespace Mellelix.Tests.Products_Tests
             product = MainVM.CurrentClientHelper.ClientProducts.SaveProduct(product);
 
             // Quantity 3 is received against just one serial, TEST001, below.
-            ReceiveProductsViewModel receiveProductVM = Helper_ReceiveProductSingleItem(productCode, locationName1, qty: 3, cost: 100);
+            ReceiveProductsViewModel receiveProductVM = Helper_ReceiveProductSingleItem(productCode, locationName1, quantity: 3, rate: 100);
 
             testUIVservice.ShowDialogResultResponders.Enqueue(new Func<bool>(() =>
             {
@@ -239,7 +239,7 @@ namespace Mellelix.Tests.Products_Tests
 
             // No serial or transaction dialogs are queued here because serial tracking was turned
             // off above.
-            ReceiveProductsViewModel receivePostedVM = Helper_ReceiveProductSingleItem(productCode, locationName1, qty: 1, cost: 100);
+            ReceiveProductsViewModel receivePostedVM = Helper_ReceiveProductSingleItem(productCode, locationName1, quantity: 1, rate: 100);
             receivePostedVM.SaveCommand.Execute(true);
 
             DOProduct dbProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductIDLite(product.ProductID);
@@ -276,7 +276,7 @@ namespace Mellelix.Tests.Products_Tests
             MainVM.CurrentClientHelper.ClientSecurity.SaveApplicationSettings(MainVM.CurrentApplicationSettingContext);
             Mediator.Instance.NotifyColleagues("Admin.AppSettingsChangedMessage", true);
 
-            ReceiveProductsViewModel receivePostedVM = Helper_ReceiveProductSingleItem(productCode, locationName1, qty: 1, cost: 100);
+            ReceiveProductsViewModel receivePostedVM = Helper_ReceiveProductSingleItem(productCode, locationName1, quantity: 1, rate: 100);
             receivePostedVM.SaveCommand.Execute(true);
 
             DOProduct dbProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductIDLite(product.ProductID);

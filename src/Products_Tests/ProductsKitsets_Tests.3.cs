@@ -2,16 +2,10 @@ using System;
 using System.Linq;
 using Mellelix.CommonUtilities;
 using Mellelix.CommonUtilities.Exceptions;
-using Mellelix.DataObjects.Abstract;
-using Mellelix.DataObjects.Certs;
-using Mellelix.DataObjects.Customers;
 using Mellelix.DataObjects.Products;
-using Mellelix.DataObjects.Transactions;
 using Mellelix.ViewModels;
 using Mellelix.DataObjects;
 using Mellelix.DataObjects.Security;
-using Mellelix.DataObjects.Settings;
-using Mellelix.DataObjects.Suppliers;
 using Mellelix.Tests.Bases;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 

@@ -8,7 +8,6 @@ using Cinch;
 using Mellelix.ViewModels;
 using Mellelix.DataObjects.Admin;
 using Mellelix.CommonUtilities;
-using Mellelix.DataObjects.Travel;
 using Mellelix.DataObjects.Products;
 
 

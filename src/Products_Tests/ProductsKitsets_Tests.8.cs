@@ -8,7 +8,6 @@ using Mellelix.DataObjects;
 using Mellelix.ViewModels;
 using Cinch;
 using Mellelix.CommonUtilities;
-using Mellelix.BFClient.Helpers;
 
 namespace Mellelix.Tests.Products_Tests
 {

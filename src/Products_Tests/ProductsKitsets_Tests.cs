@@ -7,12 +7,9 @@ using Mellelix.DataObjects.Products;
 using Mellelix.Tests.Bases;
 using Mellelix.Tests.Products_Tests;
 using Mellelix.ViewModels;
-using MEFedMVVM.ViewModelLocator;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Mellelix.CommonUtilities;
 using Mellelix.CommonUtilities.Exceptions;
-using Mellelix.DataObjects.Interfaces;
-using Mellelix.CommonUtilities.WPF;
 
 
 namespace Mellelix.Tests.Products_Tests
