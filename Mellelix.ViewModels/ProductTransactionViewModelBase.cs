@@ -125,6 +125,12 @@ namespace Mellelix.ViewModels
             if (line.Quantity == 0)
                 line.Quantity = 1;
             line.Recalculate();
+            OnProductCodeApplied(product);
+        }
+
+        /// <summary>After the code command has put the product on the selected line: what the kind asks next.</summary>
+        protected virtual void OnProductCodeApplied(DOProduct product)
+        {
         }
 
         /// <summary>Brings the line totals and the transaction total up to date.</summary>

@@ -309,7 +309,7 @@ namespace Mellelix.Tests.Products_Tests
             vm.SaveCommand.Execute(true);
             // The sale here is only saved, yet its line is read through the posted-transaction
             // lookup.
-            var transactionList = TestBase.MainVM.CurrentClientHelper.ClientProducts.GetProductPostedTransactions(true, false, productLocation.ProductLocationID, true);
+            var transactionList = TestBase.MainVM.CurrentClientHelper.ClientProducts.GetProductSavedTransactions(true, false, productLocation.ProductLocationID, true);
             var transaction = transactionList[0];
             var transactionLines = TestBase.MainVM.CurrentClientHelper.ClientProducts.GetProductTransactionLinesByTransactionID(transaction.ProductTransactionID);
             var transactionLine = transactionLines[0];
@@ -351,7 +351,7 @@ namespace Mellelix.Tests.Products_Tests
             //Act
             var vm = this.Helper_ManualSaleSingleItem(prodCode, saleLoc, 1, 100);
             vm.SaveCommand.Execute(true);
-            var transactionList = TestBase.MainVM.CurrentClientHelper.ClientProducts.GetProductPostedTransactions(true, false, productLocation.ProductLocationID, true);
+            var transactionList = TestBase.MainVM.CurrentClientHelper.ClientProducts.GetProductSavedTransactions(true, false, productLocation.ProductLocationID, true);
             var transaction = transactionList[0];
             var transactionLines = TestBase.MainVM.CurrentClientHelper.ClientProducts.GetProductTransactionLinesByTransactionID(transaction.ProductTransactionID);
             var transactionLine = transactionLines[0];
