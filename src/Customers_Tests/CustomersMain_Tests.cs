@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Mellelix.ViewModels;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Assert = Microsoft.VisualStudio.TestTools.UnitTesting.Assert;
-using Microsoft.VisualStudio.TestTools.UnitTesting.Web;
-using Mellelix.ViewModels.Base;
 using System.Linq;
 using Mellelix.DataObjects;
 using Mellelix.DataObjects.Customers;
