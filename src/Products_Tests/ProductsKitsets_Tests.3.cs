@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Mellelix.CommonUtilities;
 using Mellelix.CommonUtilities.Exceptions;
+using Mellelix.DataObjects.Customers;
 using Mellelix.DataObjects.Products;
 using Mellelix.ViewModels;
 using Mellelix.DataObjects;

@@ -67,7 +67,7 @@ namespace Mellelix.Tests.Products_Tests
 
             // The first transaction returned for site1 is taken as the sale. This relies on it
             // being the only transaction, or the first one, that this query returns.
-            var savedTrans5 = MainVM.CurrentClientHelper.ClientProducts.GetProductPostedTransactions(true, false, prodLocation1.ProductLocationID, true);
+            var savedTrans5 = MainVM.CurrentClientHelper.ClientProducts.GetProductSavedTransactions(true, false, prodLocation1.ProductLocationID, true);
             DOProductTransaction trans5 = savedTrans5[0];
 
             var lines5 = MainVM.CurrentClientHelper.ClientProducts.GetProductTransactionLinesByTransactionID(trans5.ProductTransactionID);
@@ -111,7 +111,7 @@ namespace Mellelix.Tests.Products_Tests
             ManualSaleProductsViewModel locVm5 = Helper_ManualSaleSingleItem(kitsetCode, site1, 1, 100);
             locVm5.SaveCommand.Execute(true);
 
-            var savedTrans5 = MainVM.CurrentClientHelper.ClientProducts.GetProductPostedTransactions(true, false, prodLocation1.ProductLocationID, true);
+            var savedTrans5 = MainVM.CurrentClientHelper.ClientProducts.GetProductSavedTransactions(true, false, prodLocation1.ProductLocationID, true);
             DOProductTransaction trans5 = savedTrans5[0];
 
             var lines5 = MainVM.CurrentClientHelper.ClientProducts.GetProductTransactionLinesByTransactionID(trans5.ProductTransactionID);
