@@ -70,6 +70,11 @@ namespace Mellelix.BFClient
             return helper.Store.Query<DOFinAccountBank>(x => x.AccountID == accountID).SingleOrDefault();
         }
 
+        public DOFinAccountBank CreateBankAccount()
+        {
+            return new DOFinAccountBank();
+        }
+
         public List<DOFinBankingMethod> GetBankingMethods()
         {
             return helper.Store.Query<DOFinBankingMethod>();
@@ -156,13 +161,17 @@ namespace Mellelix.BFClient
                 if (helper.Store.Find<DOFinTaxGroup>(row.TaxGroupID) == null)
                     return "Give every line a tax group.";
             }
+            if (line.EnteredExchangeRate <= 0 && (IsForeignCurrency(helper.Store.Find<DOFinAccountGL>(line.GLBankAccountID))
+                                                  || IsForeignCurrency(helper.Store.Find<DOFinAccountGL>(line.TransactionGLAccountID))))
+                return "Enter the exchange rate of every line in a foreign currency.";
             return null;
         }
 
         /// <summary>
         /// Posts the line to the GL under a new audit number and writes its tax detail. Credit is money received:
         /// the bank is debited. A line coded to another bank account is a funds transfer, which puts the mirror
-        /// line on the other bank's current statement.
+        /// line on the other bank's current statement. A foreign-currency bank account takes its own currency's
+        /// amount, and its exchange adjustment account the difference from the home-currency value.
         /// </summary>
         public void PostBankStatementTran(DOFinBankStatementTran line)
         {
@@ -171,33 +180,61 @@ namespace Mellelix.BFClient
             List<DOFinJournal> journals = new List<DOFinJournal>();
             double bankAmount = amount;
             int auditNum = GetNextAuditNumber();
+            DOFinAccountGL bankAccount = helper.Store.Find<DOFinAccountGL>(line.GLBankAccountID);
+            DOFinAccountGL transactionAccount = helper.Store.Find<DOFinAccountGL>(line.TransactionGLAccountID);
+            bool bankForeign = IsForeignCurrency(bankAccount);
+            bool transfer = GetBankAccountByGL(line.TransactionGLAccountID) != null;
+            double otherAmount = ConvertBankStatementTran(line, bankAccount, transactionAccount, amount);
+            double homeAmount = bankForeign ? Math.Round(amount * line.ExchangeRate, 2) : amount;
+            double bankHomeAmount = homeAmount;
 
-            if (GetBankAccountByGL(line.TransactionGLAccountID) != null)
+            if (transfer)
             {
-                AddJournal(journals, line.TransactionGLAccountID, amount, !received);
-                DOFinBankStatementTran mirror = CreateBankStatementTran(helper.Store.Find<DOFinAccountGL>(line.TransactionGLAccountID));
-                mirror.Code = helper.Store.Find<DOFinAccountGL>(line.GLBankAccountID).AccountCode;
+                AddJournal(journals, line.TransactionGLAccountID, otherAmount, !received);
+                double otherHomeAmount = bankForeign && IsForeignCurrency(transactionAccount)
+                    ? Math.Round(otherAmount * GetCurrencyRateLatestAvailable(transactionAccount.CurrencyID, line.TransactionDate).ExchangeRate, 2)
+                    : homeAmount;
+                AddExchangeAdjustJournal(journals, transactionAccount, otherAmount, otherHomeAmount, !received);
+                DOFinBankStatementTran mirror = CreateBankStatementTran(transactionAccount);
+                mirror.Code = bankAccount.AccountCode;
                 mirror.TransactionGLAccountID = line.GLBankAccountID;
                 mirror.Payee = line.Payee;
                 mirror.Description = line.Description;
-                mirror.Credit = line.Debit;
-                mirror.Debit = line.Credit;
+                mirror.Credit = received ? 0 : otherAmount;
+                mirror.Debit = received ? otherAmount : 0;
+                mirror.EnteredExchangeRate = line.EnteredExchangeRate;
+                mirror.ExchangeRate = line.ExchangeRate;
                 mirror.TaxGroupID = line.TaxGroupID;
                 mirror.TransactionDate = line.TransactionDate;
                 mirror.IsPosted = true;
                 mirror.AuditNum = auditNum;
                 StoreLine(mirror);
             }
-            else if (line.Children != null && line.Children.Count > 0)
-                bankAmount = AddDissectionJournals(journals, line, received, amount);
             else
             {
-                double tax = CalculateTax(line.TaxGroupID, line.TaxMode, amount, out double net);
-                AddJournal(journals, line.TransactionGLAccountID, net, !received);
-                AddJournal(journals, TaxAccountID(line.TaxGroupID, received), tax, !received);
-                bankAmount = Math.Round(net + tax, 2);
+                if (line.Children != null && line.Children.Count > 0)
+                    bankAmount = AddDissectionJournals(journals, line, received, amount);
+                else
+                {
+                    double tax = CalculateTax(line.TaxGroupID, line.TaxMode, amount, out double net);
+                    AddJournal(journals, line.TransactionGLAccountID, net, !received);
+                    AddJournal(journals, TaxAccountID(line.TaxGroupID, received), tax, !received);
+                    bankAmount = Math.Round(net + tax, 2);
+                }
+                // Money in a foreign currency goes to the other accounts at its home-currency value.
+                if (bankForeign)
+                    foreach (DOFinJournal journal in journals)
+                    {
+                        journal.Debit = Math.Round(journal.Debit * line.ExchangeRate, 2);
+                        journal.Credit = Math.Round(journal.Credit * line.ExchangeRate, 2);
+                    }
+                bankHomeAmount = Math.Round(journals.Sum(x => x.Debit + x.Credit), 2);
             }
             journals.Insert(0, new DOFinJournal { AccountID = line.GLBankAccountID, Debit = received ? bankAmount : 0, Credit = received ? 0 : bankAmount });
+            AddExchangeAdjustJournal(journals, bankAccount, bankAmount, bankHomeAmount, received);
+            // Between two foreign currencies what their rates leave over stays with the bank account.
+            double difference = transfer ? Math.Round(journals.Sum(x => x.Debit - x.Credit), 2) : 0;
+            AddJournal(journals, line.GLBankAccountID, Math.Abs(difference), difference < 0);
 
             DateTime now = DateTime.Now;
             foreach (DOFinJournal journal in journals)
@@ -206,14 +243,14 @@ namespace Mellelix.BFClient
                 journal.DatePosted = now;
                 helper.Store.Insert(journal);
             }
-            // The tax detail records the line's amount with the tax it contains.
+            // The tax detail records the line's amount, in the home currency, with the tax it contains.
             helper.Store.Insert(new DOFinTaxDetail
             {
                 AuditNum = auditNum,
                 TaxGroupID = line.TaxGroupID,
                 TaxDate = line.TransactionDate,
-                TotalAmount = amount,
-                TaxAmount = CalculateTax(line.TaxGroupID, line.TaxMode == TaxModeType.None ? TaxModeType.None : TaxModeType.Inclusive, amount, out _)
+                TotalAmount = homeAmount,
+                TaxAmount = CalculateTax(line.TaxGroupID, line.TaxMode == TaxModeType.None ? TaxModeType.None : TaxModeType.Inclusive, homeAmount, out _)
             });
 
             line.IsPosted = true;
@@ -221,6 +258,30 @@ namespace Mellelix.BFClient
             foreach (DOFinBankStatementTran child in line.Children ?? new List<DOFinBankStatementTran>())
                 child.IsPosted = true;
             SaveBankStatementTran(line);
+        }
+
+        /// <summary>
+        /// Sets the rate the line posts at and gives the amount on its other side. Between the home currency and a
+        /// foreign one the entered rate converts at its inverse. Between two foreign currencies it converts as
+        /// entered, and the line keeps its own currency's rate.
+        /// </summary>
+        private double ConvertBankStatementTran(DOFinBankStatementTran line, DOFinAccountGL bankAccount, DOFinAccountGL transactionAccount, double amount)
+        {
+            bool bankForeign = IsForeignCurrency(bankAccount), otherForeign = IsForeignCurrency(transactionAccount);
+            if (bankForeign && otherForeign)
+            {
+                line.ExchangeRate = GetCurrencyRateLatestAvailable(bankAccount.CurrencyID, line.TransactionDate).ExchangeRate;
+                return Math.Round(amount * line.EnteredExchangeRate, 2);
+            }
+            line.ExchangeRate = bankForeign || otherForeign ? Math.Round(1 / line.EnteredExchangeRate, 6) : 1;
+            return Math.Round(amount * line.ExchangeRate, 2);
+        }
+
+        /// <summary>The home-currency value of a foreign-currency account's amount goes to its exchange adjustment account, on the same side.</summary>
+        private void AddExchangeAdjustJournal(List<DOFinJournal> journals, DOFinAccountGL account, double amount, double homeAmount, bool debit)
+        {
+            if (IsForeignCurrency(account))
+                AddJournal(journals, GetGLForeignCurrencyAdjustAccount(account.AccountID).AccountID, Math.Round(Math.Abs(homeAmount - amount), 2), debit);
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mellelix.DataObjects.Financials;
@@ -22,6 +23,58 @@ namespace Mellelix.BFClient
         public List<DOFinAccountGL> GetGLAccounts()
         {
             return helper.Store.Query<DOFinAccountGL>();
+        }
+
+        /// <summary>The chart of accounts in code order: the accounts under a parent (0: the top), or the whole chart.</summary>
+        public List<DOFinAccountGL> GetGLChartAccountsResult(int parentAccountID, bool includeChildren, bool bankAccountsOnly)
+        {
+            List<int> banks = helper.Store.Query<DOFinAccountBank>().Select(x => x.AccountID).ToList();
+            return helper.Store.Query<DOFinAccountGL>(x => (x.ForeignCurrencyParentID == parentAccountID || includeChildren && parentAccountID == 0)
+                                                           && (!bankAccountsOnly || banks.Contains(x.AccountID)))
+                .OrderBy(x => x.AccountCode).ToList();
+        }
+
+        public DOFinAccountGL CreateGLAccount()
+        {
+            return new DOFinAccountGL { FinObjectTypeID = FinancialObjectType.Gl };
+        }
+
+        /// <summary>
+        /// Stores the account and its bank details. A foreign-currency bank account gets its exchange adjustment
+        /// account, which makes its balance up to the home-currency value.
+        /// </summary>
+        public DOFinAccountGL SaveGLAccount(DOFinAccountGL account)
+        {
+            if (account.AccountID == 0)
+                helper.Store.Insert(account);
+            else
+                helper.Store.Update(account);
+            DOFinAccountBank bank = account.BankAccount;
+            if (bank == null)
+                return account;
+
+            bank.AccountID = account.AccountID;
+            if (bank.BankAccountID == 0)
+                helper.Store.Insert(bank);
+            else
+                helper.Store.Update(bank);
+            if (IsForeignCurrency(account) && GetGLForeignCurrencyAdjustAccount(account.AccountID) == null)
+                helper.Store.Insert(new DOFinAccountGL
+                {
+                    AccountCode = account.AccountCode + "FX",
+                    Name = account.Name + " Exchange Adjustment",
+                    ForeignCurrencyParentID = account.AccountID,
+                    FinObjectTypeID = FinancialObjectType.Gl
+                });
+            return account;
+        }
+
+        /// <summary>The balance of an account at a date, or at that date so many financial years back.</summary>
+        public DOFinAccountBalance GetAccountBalanceByYear(int accountID, int yearsBack, DateTime asAt)
+        {
+            DateTime to = asAt.AddYears(-yearsBack);
+            double total = helper.Store.Query<DOFinJournal>(x => x.AccountID == accountID && x.DatePosted <= to).Sum(x => x.Debit - x.Credit);
+            return new DOFinAccountBalance { AccountID = accountID, Total = Math.Round(total, 2) };
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Mellelix.BFProxy
             foreach (string method in new[] { "** Direct to Bank **", "Cash", "Cheque", "EFTPOS", "Credit Card" })
                 db.Insert(new DOFinBankingMethod { Description = method });
 
-            db.Insert(new DOCurrency { ShortCode = "NZD", Name = "New Zealand Dollar", IsActive = true });
+            db.Insert(new DOCurrency { ShortCode = "NZD", Name = "New Zealand Dollar", IsActive = true, IsHomeCurrency = true });
             db.Insert(new DOCurrency { ShortCode = "AUD", Name = "Australian Dollar" });
             db.Insert(new DOCurrency { ShortCode = "USD", Name = "US Dollar" });
             db.Insert(new DOCurrency { ShortCode = "GBP", Name = "Pound Sterling" });

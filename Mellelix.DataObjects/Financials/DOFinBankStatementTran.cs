@@ -29,6 +29,20 @@ namespace Mellelix.DataObjects.Financials
         public int TransactionGLAccountID { get; set; }
         public DOFinAccountGL TransactionGLAccount { get; set; }
         public DateTime TransactionDate { get; set; }
+
+        /// <summary>The rate entered for a line between two currencies.</summary>
+        public double EnteredExchangeRate { get; set; }
+
+        /// <summary>The rate the line was posted at.</summary>
+        public double ExchangeRate { get; set; }
+
+        /// <summary>The grid's exchange rate column: the rate as entered.</summary>
+        public double ExchangeRateUser
+        {
+            get { return EnteredExchangeRate; }
+            set { EnteredExchangeRate = value; }
+        }
+
         public bool IsReconciled { get; set; }
         public bool IsPosted { get; set; }
         public bool IsActive { get; set; }

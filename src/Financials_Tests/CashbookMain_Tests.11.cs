@@ -6,7 +6,6 @@ using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
 using Mellelix.DataObjects.Common;
 using Mellelix.DataObjects.Financials;
-using Mellelix.DataObjects.Reports;
 using Mellelix.Tests.Bases;
 using Mellelix.ViewModels;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
