@@ -44,19 +44,22 @@ namespace Mellelix.BFClient
             if (product.TrackSoldSerialNumbers)
             {
                 foreach (string serialNumber in line.SerialNumbers)
-                    SellSerialNumber(transaction, line, serialNumber);
+                    SellSerialNumber(transaction, line, product, serialNumber);
             }
         }
 
-        /// <summary>Marks the serial number sold (recording it when it isn't known yet) and logs the sale in its history.</summary>
-        private void SellSerialNumber(DOProductTransaction transaction, DOProductTransactionLine line, string serialNumber)
+        /// <summary>
+        /// Marks the serial number sold (recording it when it isn't known yet), at what a unit of the product last cost
+        /// (latest purchase and shipping cost), and logs the sale in its history.
+        /// </summary>
+        private void SellSerialNumber(DOProductTransaction transaction, DOProductTransactionLine line, DOProduct product, string serialNumber)
         {
             DOProductStockSerial serial = GetProductStockSerialBySerialNumberAndProductID(serialNumber, line.ProductIDReference)
                 ?? helper.Store.Insert(new DOProductStockSerial { SerialNumber = serialNumber, ProductIDRef = line.ProductIDReference });
             serial.ProductLocationID = transaction.LocationFromID;
             serial.ProductTransactionID = transaction.ProductTransactionID;
             serial.SerialStatus = ProductSerialStatus.Sold;
-            serial.UnitCost = (decimal)line.Cost;
+            serial.UnitCost = product.LatestPurchaseCost + product.LatestShippingCost;
             serial.LastSoldDate = DateTime.Now;
             helper.Store.Update(serial);
 
