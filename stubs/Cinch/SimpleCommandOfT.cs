@@ -23,7 +23,7 @@ namespace Cinch
             executeMethod(parameter);
         }
 
-        bool ICommand.CanExecute(object parameter)
+        public bool CanExecute(object parameter)
         {
             return canExecuteMethod == null || canExecuteMethod((T1)parameter);
         }
