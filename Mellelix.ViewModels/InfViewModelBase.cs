@@ -6,7 +6,7 @@ using Mellelix.DataObjects.Transient;
 namespace Mellelix.ViewModels
 {
     /// <summary>Base of every view model: the shared session, and the message-box and dialog services.</summary>
-    public partial class InfViewModelBase : ViewModelBase
+    public class InfViewModelBase : ViewModelBase
     {
         public static IMessageBoxService _messageBoxService;
         public static IUIVisualizerService _uiVisualizerService;
@@ -30,11 +30,11 @@ namespace Mellelix.ViewModels
         }
     }
 
-    public partial class InfValidatingViewModelBase : InfViewModelBase
+    public class InfValidatingViewModelBase : InfViewModelBase
     {
     }
 
-    public partial class InfEditableValidatingViewModelBase : InfValidatingViewModelBase
+    public class InfEditableValidatingViewModelBase : InfValidatingViewModelBase
     {
     }
 }

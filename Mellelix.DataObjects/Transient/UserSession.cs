@@ -4,7 +4,7 @@ using Mellelix.DataObjects.Staff;
 namespace Mellelix.DataObjects.Transient
 {
     /// <summary>The signed-in user: staff member and module flags.</summary>
-    public partial class UserSession
+    public class UserSession
     {
         public DOUser User { get; set; }
         public DOStaffMember StaffMember { get; set; }

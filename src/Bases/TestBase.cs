@@ -7,7 +7,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 namespace Mellelix.Tests.Bases
 {
     /// <summary>Every test starts from the seed, signed in as STAFF, with fresh test services.</summary>
-    public partial class TestBase
+    public class TestBase
     {
         public static MainViewModel MainVM { get; set; }
 
