@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Windows.Input;
 using Cinch;
 using Mellelix.DataObjects.FixedAsset;
@@ -32,13 +31,13 @@ namespace Mellelix.ViewModels
             }
         }
 
-        public ICollectionView AssetTypeLocations { get; private set; }
+        public ObservableCollectionWrapper<DOFixedAssetTypeLoc> AssetTypeLocations { get; private set; }
 
         public ICommand EditFixedAssetTypeLocCommand { get; }
 
         private void EditFixedAssetTypeLoc()
         {
-            DOFixedAssetTypeLoc typeLoc = (DOFixedAssetTypeLoc)AssetTypeLocations.CurrentItem;
+            DOFixedAssetTypeLoc typeLoc = AssetTypeLocations.CurrentItem;
             if (_uiVisualizerService.ShowDialog("FixedAssetTypeLocView", typeLoc) == true)
                 CurrentClientHelper.ClientFixedAsset.SaveFixedAssetTypeLocation(typeLoc);
         }
