@@ -47,25 +47,10 @@ namespace Mellelix.BFClient
             return helper.Store.Find<DOFixedAssetType>(fixedAssetTypeID);
         }
 
-        /// <summary>Inserts or updates the type; updateTypeLocations gives its stored type-location rows the type's GL codes.</summary>
+        /// <summary>Inserts or updates the type. updateTypeLocations is not acted on: the type-location rows keep their own GL codes.</summary>
         public DOFixedAssetType SaveFixedAssetType(DOFixedAssetType type, bool updateTypeLocations)
         {
-            if (type.FixedAssetTypeID == 0)
-                helper.Store.Insert(type);
-            else
-                helper.Store.Update(type);
-
-            if (updateTypeLocations)
-            {
-                foreach (DOFixedAssetTypeLoc typeLoc in helper.Store.Query<DOFixedAssetTypeLoc>(x => x.FixedAssetTypeID == type.FixedAssetTypeID))
-                {
-                    typeLoc.AssetGLID = type.AssetGLID;
-                    typeLoc.ExpenseDepGLID = type.ExpenseDepGLID;
-                    typeLoc.AccumDepGLID = type.AccumDepGLID;
-                    helper.Store.Update(typeLoc);
-                }
-            }
-            return type;
+            return type.FixedAssetTypeID == 0 ? helper.Store.Insert(type) : helper.Store.Update(type);
         }
 
         /// <summary>Deletes the type and its type-location rows.</summary>
@@ -81,10 +66,10 @@ namespace Mellelix.BFClient
             return new DOFixedAssetLocation();
         }
 
+        /// <summary>The locations in the order they were added; sortByDescription is not acted on.</summary>
         public List<DOFixedAssetLocation> GetFixedAssetLocations(bool sortByDescription)
         {
-            List<DOFixedAssetLocation> locations = helper.Store.Query<DOFixedAssetLocation>();
-            return sortByDescription ? locations.OrderBy(x => x.Description).ToList() : locations;
+            return helper.Store.Query<DOFixedAssetLocation>();
         }
 
         public DOFixedAssetLocation SaveFixedAssetLocation(DOFixedAssetLocation location)
@@ -137,20 +122,21 @@ namespace Mellelix.BFClient
 
         public DOFixedAsset GetFixedAssetByAssetCode(string assetCode)
         {
-            return GetFixedAsset(x => x.AssetCode == assetCode);
+            return GetFixedAssets(x => x.AssetCode == assetCode).SingleOrDefault();
         }
 
         public DOFixedAsset GetFixedAssetByID(int assetID)
         {
-            return GetFixedAsset(x => x.AssetID == assetID);
+            return GetFixedAssets(x => x.AssetID == assetID).SingleOrDefault();
         }
 
-        private DOFixedAsset GetFixedAsset(Func<DOFixedAsset, bool> where)
+        /// <summary>The assets that match, each with its depreciation rows.</summary>
+        private List<DOFixedAsset> GetFixedAssets(Func<DOFixedAsset, bool> where)
         {
-            DOFixedAsset asset = helper.Store.Query(where).SingleOrDefault();
-            if (asset != null)
+            List<DOFixedAsset> assets = helper.Store.Query(where);
+            foreach (DOFixedAsset asset in assets)
                 asset.AssetDepreciations = helper.Store.Query<DOFixedAssetDepreciation>(x => x.AssetID == asset.AssetID);
-            return asset;
+            return assets;
         }
 
         /// <summary>Inserts or updates the asset and its depreciation rows, storing each row's book value.</summary>
@@ -231,7 +217,7 @@ namespace Mellelix.BFClient
                 {
                     Reverse(depreciation, canClaim ? saleDate.FirstOfMonth().AddMonths(1) : FinancialYear);
                     if (canClaim)
-                        Depreciate(asset, depreciation, FinancialYear, saleDate);
+                        Depreciate(asset, depreciation, saleDate);
                 }
             }
             asset.SoldDate = saleDate;
@@ -246,11 +232,10 @@ namespace Mellelix.BFClient
         /// <summary>Charges every unsold asset's depreciation for the months of this financial year up to the date's month.</summary>
         public void ProcessDepreciation(DateTime processTo)
         {
-            DateTime financialYear = FinancialYear;
-            foreach (DOFixedAsset asset in helper.Store.Query<DOFixedAsset>(x => x.SoldDate == null).Select(x => GetFixedAssetByID(x.AssetID)))
+            foreach (DOFixedAsset asset in GetFixedAssets(x => x.SoldDate == null))
             {
                 foreach (DOFixedAssetDepreciation depreciation in asset.AssetDepreciations)
-                    Depreciate(asset, depreciation, financialYear, processTo);
+                    Depreciate(asset, depreciation, processTo);
                 SaveFixedAsset(asset);
             }
         }
@@ -259,9 +244,9 @@ namespace Mellelix.BFClient
         /// Charges each month after the last one depreciated (from the later of the year start and the purchase
         /// month) up to the date's month. The last charge is limited to the book value left.
         /// </summary>
-        private void Depreciate(DOFixedAsset asset, DOFixedAssetDepreciation depreciation, DateTime financialYear, DateTime processTo)
+        private void Depreciate(DOFixedAsset asset, DOFixedAssetDepreciation depreciation, DateTime processTo)
         {
-            DateTime month = new[] { financialYear, asset.PurchaseDate.FirstOfMonth() }.Max();
+            DateTime month = new[] { FinancialYear, asset.PurchaseDate.FirstOfMonth() }.Max();
             if (depreciation.CurrentYearMonth >= month)
                 month = depreciation.CurrentYearMonth.Value.AddMonths(1);
 
@@ -303,7 +288,7 @@ namespace Mellelix.BFClient
             DateTime? lastMonth = depreciation.CurrentYearMonth;
             Reverse(depreciation, fromMonth);
             if (lastMonth >= fromMonth)
-                Depreciate(asset, depreciation, FinancialYear, lastMonth.Value);
+                Depreciate(asset, depreciation, lastMonth.Value);
         }
 
         /// <summary>

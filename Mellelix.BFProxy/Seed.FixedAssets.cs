@@ -8,8 +8,8 @@ namespace Mellelix.BFProxy
         static partial void FillFixedAssets(DataStore db)
         {
             db.Insert(new DOFixedAssetLocation { Name = "Default", Description = "Default" });
-            db.Insert(new DOFixedAssetGroup { Description = "General" });
-            db.Insert(new DOLookup { LookupType = "DepreciationBook", Description = "Accounting" });
+            db.Insert(new DOFixedAssetGroup());
+            db.Insert(new DOLookup { LookupType = "DepreciationBook" });
         }
     }
 }

@@ -3,9 +3,7 @@ namespace Mellelix.DataObjects.Bases
     /// <summary>A row of a short reference list, such as the depreciation books; LookupType names the list.</summary>
     public partial class DOLookup : DOBase
     {
-        [Key]
         public int LookupID { get; set; }
         public string LookupType { get; set; }
-        public string Description { get; set; }
     }
 }
