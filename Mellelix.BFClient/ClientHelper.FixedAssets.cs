@@ -7,6 +7,6 @@ namespace Mellelix.BFClient
 
         public ClientFixedAsset ClientFixedAsset => clientFixedAsset ?? (clientFixedAsset = new ClientFixedAsset(this));
 
-        public ClientUpgrade ClientUpgrade => clientUpgrade ?? (clientUpgrade = new ClientUpgrade(this));
+        public ClientUpgrade ClientUpgrade => clientUpgrade ?? (clientUpgrade = new ClientUpgrade());
     }
 }

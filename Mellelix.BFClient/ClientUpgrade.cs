@@ -2,13 +2,6 @@ namespace Mellelix.BFClient
 {
     public partial class ClientUpgrade
     {
-        private readonly ClientHelper helper;
-
-        public ClientUpgrade(ClientHelper helper)
-        {
-            this.helper = helper;
-        }
-
         /// <summary>Drops what the client keeps between calls (the session's settings), so the next read loads it again.</summary>
         public void ClearCache()
         {
