@@ -42,13 +42,10 @@ namespace Mellelix.BFClient
             return helper.Store.Find<DOCustomer>(customerID);
         }
 
-        /// <summary>The customer with its periodic charges.</summary>
+        /// <summary>The customer; it holds nothing that the lite read leaves out.</summary>
         public DOCustomer GetCustomerByCustomerIDFull(int customerID)
         {
-            DOCustomer customer = helper.Store.Find<DOCustomer>(customerID);
-            if (customer != null)
-                customer.PeriodicCharges = GetPeriodicChargesByEntity(PeriodicChargeEntityType.Customer, customerID);
-            return customer;
+            return GetCustomerByCustomerIDLite(customerID);
         }
 
         /// <summary>
@@ -66,16 +63,14 @@ namespace Mellelix.BFClient
             else if (customer.InactiveDate == GlobalConstants.MinimumDate)
                 customer.InactiveDate = DateTime.Today;
 
-            DOCustomer row = (DOCustomer)customer.Clone();
-            row.PeriodicCharges = null;
             if (helper.Store.Find<DOCustomer>(customer.CustomerID) == null)
             {
                 if (customer.CustomerIDNatural == 0)
-                    row.CustomerIDNatural = customer.CustomerIDNatural = helper.Store.Query<DOCustomer>().Select(x => x.CustomerIDNatural).DefaultIfEmpty().Max() + 1;
-                customer.CustomerID = helper.Store.Insert(row).CustomerID;
+                    customer.CustomerIDNatural = helper.Store.Query<DOCustomer>().Select(x => x.CustomerIDNatural).DefaultIfEmpty().Max() + 1;
+                helper.Store.Insert(customer);
             }
             else
-                helper.Store.Update(row);
+                helper.Store.Update(customer);
             return GetCustomerByCustomerIDLite(customer.CustomerID);
         }
 

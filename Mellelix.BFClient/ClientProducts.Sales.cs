@@ -27,10 +27,8 @@ namespace Mellelix.BFClient
         /// <summary>The sale's allocation replaces the one its stored lines held.</summary>
         partial void OnManualSaleSaved(DOProductTransaction transaction, List<DOProductTransactionLine> lines, List<DOProductTransactionLine> savedLines)
         {
-            foreach (DOProductTransactionLine line in savedLines.Where(x => TracksQuantities(x.ProductIDReference)))
-                AllocateStock(line.ProductIDReference, transaction.LocationFromID, -(decimal)line.Quantity);
-            foreach (DOProductTransactionLine line in lines.Where(x => TracksQuantities(x.ProductIDReference)))
-                AllocateStock(line.ProductIDReference, transaction.LocationFromID, (decimal)line.Quantity);
+            ReplaceAllocation(transaction.LocationFromID, lines.Where(x => TracksQuantities(x.ProductIDReference)),
+                savedLines.Where(x => TracksQuantities(x.ProductIDReference)));
         }
 
         partial void PostManualSaleLine(DOProductTransaction transaction, DOProductTransactionLine line)

@@ -193,12 +193,6 @@ namespace Mellelix.BFClient
                 helper.Store.Update(row);
         }
 
-        private DOProductBalance GetOrCreateProductBalance(int productID, int productLocationID)
-        {
-            EnsureProductBalance(productID, productLocationID);
-            return GetProductBalanceByProductAndLocation(productID, productLocationID);
-        }
-
         /// <summary>Adds the quantity (taken off when negative) to the stock at the location and to the product's total.</summary>
         private void MoveStock(int productID, int productLocationID, decimal quantity)
         {
@@ -206,7 +200,7 @@ namespace Mellelix.BFClient
             balance.InStockQuantity += quantity;
             helper.Store.Update(balance);
 
-            DOProductInfo info = GetProductInfoByProductID(productID) ?? helper.Store.Insert(new DOProductInfo { ProductID = productID });
+            DOProductInfo info = GetOrCreateProductInfo(productID);
             info.InStockQuantity += quantity;
             helper.Store.Update(info);
         }
@@ -217,6 +211,15 @@ namespace Mellelix.BFClient
             DOProductBalance balance = GetOrCreateProductBalance(productID, productLocationID);
             balance.Allocated += quantity;
             helper.Store.Update(balance);
+        }
+
+        /// <summary>The lines' quantities are allocated at the location in place of those the stored lines held.</summary>
+        private void ReplaceAllocation(int productLocationID, IEnumerable<DOProductTransactionLine> lines, IEnumerable<DOProductTransactionLine> savedLines)
+        {
+            foreach (DOProductTransactionLine line in savedLines)
+                AllocateStock(line.ProductIDReference, productLocationID, -(decimal)line.Quantity);
+            foreach (DOProductTransactionLine line in lines)
+                AllocateStock(line.ProductIDReference, productLocationID, (decimal)line.Quantity);
         }
 
         #endregion

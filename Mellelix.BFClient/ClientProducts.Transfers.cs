@@ -8,10 +8,7 @@ namespace Mellelix.BFClient
     {
         partial void OnTransferSaved(DOProductTransaction transaction, List<DOProductTransactionLine> lines, List<DOProductTransactionLine> savedLines)
         {
-            foreach (DOProductTransactionLine line in savedLines)
-                AllocateStock(line.ProductIDReference, transaction.LocationFromID, -(decimal)line.Quantity);
-            foreach (DOProductTransactionLine line in lines)
-                AllocateStock(line.ProductIDReference, transaction.LocationFromID, (decimal)line.Quantity);
+            ReplaceAllocation(transaction.LocationFromID, lines, savedLines);
         }
 
         partial void PostTransferLine(DOProductTransaction transaction, DOProductTransactionLine line)

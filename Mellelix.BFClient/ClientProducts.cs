@@ -92,10 +92,9 @@ namespace Mellelix.BFClient
 
             if (!product.IsDeleted)
             {
-                if (GetProductInfoByProductID(product.ProductID) == null)
-                    helper.Store.Insert(new DOProductInfo { ProductID = product.ProductID });
+                GetOrCreateProductInfo(product.ProductID);
                 foreach (DOProductLocation location in GetProductLocations(true))
-                    EnsureProductBalance(product.ProductID, location.ProductLocationID);
+                    GetOrCreateProductBalance(product.ProductID, location.ProductLocationID);
             }
             return product;
         }
@@ -103,6 +102,11 @@ namespace Mellelix.BFClient
         public DOProductInfo GetProductInfoByProductID(int productID)
         {
             return helper.Store.Query<DOProductInfo>(x => x.ProductID == productID).SingleOrDefault();
+        }
+
+        private DOProductInfo GetOrCreateProductInfo(int productID)
+        {
+            return GetProductInfoByProductID(productID) ?? helper.Store.Insert(new DOProductInfo { ProductID = productID });
         }
 
         public DOProductBarcode CreateBarcode(int productID)
@@ -208,7 +212,7 @@ namespace Mellelix.BFClient
                 helper.Store.Update(location);
 
             foreach (DOProduct product in helper.Store.Query<DOProduct>(x => !x.IsDeleted))
-                EnsureProductBalance(product.ProductID, location.ProductLocationID);
+                GetOrCreateProductBalance(product.ProductID, location.ProductLocationID);
             return location;
         }
 
@@ -223,10 +227,10 @@ namespace Mellelix.BFClient
             return helper.Store.Query<DOProductBalance>(x => x.ProductID == productID && x.ProductLocationID == productLocationID).SingleOrDefault();
         }
 
-        private void EnsureProductBalance(int productID, int productLocationID)
+        private DOProductBalance GetOrCreateProductBalance(int productID, int productLocationID)
         {
-            if (GetProductBalanceByProductAndLocation(productID, productLocationID) == null)
-                helper.Store.Insert(new DOProductBalance { ProductID = productID, ProductLocationID = productLocationID });
+            return GetProductBalanceByProductAndLocation(productID, productLocationID)
+                ?? helper.Store.Insert(new DOProductBalance { ProductID = productID, ProductLocationID = productLocationID });
         }
 
         #endregion

@@ -23,19 +23,15 @@ namespace Mellelix.ViewModels
 
         public ManageBaseProductsTransactionsViewModel(DOProductLocation location)
         {
-            Location = location;
             Transactions = CurrentClientHelper.ClientProducts.GetProductTransactions(location.ProductLocationID, true, false)
                 .Concat(CurrentClientHelper.ClientProducts.GetProductTransactions(location.ProductLocationID, false, false)).ToList();
         }
 
         public ManageBaseProductsTransactionsViewModel(DOProductLocation location, ProductTransactionType transactionType)
         {
-            Location = location;
             Transactions = CurrentClientHelper.ClientProducts.GetProductTransactions(location.ProductLocationID, ClientProducts.IsManagedFromLocation(transactionType), false)
                 .Where(x => x.TransactionType == transactionType).ToList();
         }
-
-        public DOProductLocation Location { get; }
 
         public IEnumerable<DOProductTransaction> Transactions { get; }
 

@@ -24,14 +24,11 @@ namespace Mellelix.ViewModels
             this.findByCode = findByCode;
         }
 
-        public string EntityCode { get; set; }
-
         public T SelectedEntity { get; private set; }
 
         /// <summary>Looks the code up; the entity found (or null) becomes the selection.</summary>
         public bool VerifyEntityCode(string code)
         {
-            EntityCode = code;
             SelectedEntity = findByCode(code);
             return SelectedEntity != null;
         }

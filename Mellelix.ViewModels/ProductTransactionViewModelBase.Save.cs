@@ -9,29 +9,16 @@ namespace Mellelix.ViewModels
     /// <summary>Saving and posting the current transaction, and the serial numbers of the selected line.</summary>
     public abstract partial class ProductTransactionViewModelBase
     {
-        private ICommand saveCommand;
-        private ICommand processCommand;
-        private ICommand serialNumberCommand;
-
         /// <summary>Saves the transaction without posting it.</summary>
-        public ICommand SaveCommand
-        {
-            get { return saveCommand ?? (saveCommand = new SimpleCommand<object, object>(x => SaveTransaction(false))); }
-        }
+        public ICommand SaveCommand { get; }
 
         /// <summary>Saves and posts the transaction.</summary>
-        public ICommand ProcessCommand
-        {
-            get { return processCommand ?? (processCommand = new SimpleCommand<object, object>(x => SaveTransaction(true))); }
-        }
+        public ICommand ProcessCommand { get; }
 
-        public ICommand SerialNumberCommand
-        {
-            get { return serialNumberCommand ?? (serialNumberCommand = new SimpleCommand(x => EditSerialNumbers())); }
-        }
+        public ICommand SerialNumberCommand { get; }
 
         /// <summary>Brings the totals up to date and saves (and with post, posts) the current transaction; it stays current.</summary>
-        protected virtual void SaveTransaction(bool post)
+        private void SaveTransaction(bool post)
         {
             if (CurrentTransaction == null)
                 return;
@@ -55,17 +42,15 @@ namespace Mellelix.ViewModels
         }
 
         /// <summary>Shows the dialog with the selected line's serial numbers; when accepted, the line gets the list.</summary>
-        protected bool ShowSerialNumbers(AddEditSerialNumbersViewModel serialNumbersVM)
+        protected void ShowSerialNumbers(AddEditSerialNumbersViewModel serialNumbersVM)
         {
             DOProductTransactionLine line = SelectedTransactionLine;
             if (line == null)
-                return false;
+                return;
             foreach (string serialNumber in line.SerialNumbers)
                 serialNumbersVM.SerialNumbers.Add(serialNumber);
-            if (_uiVisualizerService.ShowDialog("AddEditSerialNumbersView", serialNumbersVM) != true)
-                return false;
-            line.SerialNumbers = serialNumbersVM.SerialNumbers.ToList();
-            return true;
+            if (_uiVisualizerService.ShowDialog("AddEditSerialNumbersView", serialNumbersVM) == true)
+                line.SerialNumbers = serialNumbersVM.SerialNumbers.ToList();
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using System.Linq;
 using System.Windows.Input;
 using Cinch;
 using Mellelix.BFClient;
@@ -21,11 +20,14 @@ namespace Mellelix.ViewModels
         {
             TransactionType = transactionType;
             CodeCommand = new SimpleCommand(x => LookupProductCode());
+            SaveCommand = new SimpleCommand(x => SaveTransaction(false));
+            ProcessCommand = new SimpleCommand(x => SaveTransaction(true));
+            SerialNumberCommand = new SimpleCommand(x => EditSerialNumbers());
         }
 
         public ProductTransactionType TransactionType { get; }
 
-        /// <summary>Set by tests: the view model then asks none of the questions that only a user at a screen needs.</summary>
+        /// <summary>Marks a screen driven without a user at it; entry asks the user nothing either way.</summary>
         public bool IsUnitTest { get; set; }
 
         /// <summary>When set, choosing the location only moves the current transaction there, without the manager.</summary>
@@ -99,7 +101,7 @@ namespace Mellelix.ViewModels
         }
 
         /// <summary>Makes the transaction current with its first line selected (a blank one when it has none).</summary>
-        protected void OpenTransaction(DOProductTransaction transaction)
+        private void OpenTransaction(DOProductTransaction transaction)
         {
             if (transaction.TransactionLines.Count == 0)
                 transaction.TransactionLines.Add(new DOProductTransactionLine());
@@ -114,7 +116,6 @@ namespace Mellelix.ViewModels
             if (line == null)
                 return;
             ProductLookupVM = new ProductLookupViewModel();
-            ProductLookupVM.EntityLookup.EntityCode = line.ProductCode;
             if (_uiVisualizerService.ShowDialog("ProductLookupView", ProductLookupVM) != true || ProductLookupVM.EntityLookup.SelectedEntity == null)
                 return;
 
@@ -133,12 +134,11 @@ namespace Mellelix.ViewModels
         {
         }
 
-        /// <summary>Brings the line totals and the transaction total up to date.</summary>
+        /// <summary>Brings the line totals up to date.</summary>
         public void CalculateTaxTotals()
         {
             foreach (DOProductTransactionLine line in CurrentTransaction.TransactionLines)
                 line.Recalculate();
-            CurrentTransaction.TransactionTotal = CurrentTransaction.TransactionLines.Sum(x => x.TransactionLineTotal);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Mellelix.DataObjects.Products;
 
 namespace Mellelix.BFClient.Interfaces
@@ -7,11 +6,5 @@ namespace Mellelix.BFClient.Interfaces
     public partial interface IClientProducts
     {
         DOProduct CreateProduct(bool persist);
-        DOProduct GetProductByProductCode(string productCode);
-        DOProduct GetProductByProductIDLite(int productID);
-        DOProduct GetProductByProductIDFull(int productID);
-        DOProduct SaveProduct(DOProduct product);
-        List<DOProductBalance> GetProductBalances(DOProduct product);
-        DOProductBalance GetProductBalanceByProductAndLocation(int productID, int productLocationID);
     }
 }

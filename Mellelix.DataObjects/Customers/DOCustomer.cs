@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace Mellelix.DataObjects.Customers
 {
@@ -13,9 +12,6 @@ namespace Mellelix.DataObjects.Customers
 
         /// <summary>When the customer was made inactive; GlobalConstants.MinimumDate while it is active.</summary>
         public DateTime InactiveDate { get; set; }
-
-        /// <summary>Loaded by the full read; null when not loaded.</summary>
-        public List<DOPeriodicCharge> PeriodicCharges { get; set; }
     }
 
     /// <summary>A customer's budget for the period starting on BudgetDate.</summary>

@@ -18,7 +18,6 @@ namespace Mellelix.DataObjects.Products
         public int LocationToID { get; set; }
         public bool IsPosted { get; set; }
         public int SoldByStaffID { get; set; }
-        public double TransactionTotal { get; set; }
         public List<DOProductTransactionLine> TransactionLines { get; set; } = new List<DOProductTransactionLine>();
 
         public DOStaffMember SoldByStaffMemberObject
