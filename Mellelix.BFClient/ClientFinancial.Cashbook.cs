@@ -113,8 +113,7 @@ namespace Mellelix.BFClient
                 GLBankAccount = glBankAccount,
                 GLBankAccountID = glBankAccount.AccountID,
                 TransactionDate = GlobalConstants.MinimumDate,
-                Children = new List<DOFinBankStatementTran>(),
-                IsActive = true
+                Children = new List<DOFinBankStatementTran>()
             };
         }
 
@@ -179,7 +178,6 @@ namespace Mellelix.BFClient
             double amount = received ? line.Credit : line.Debit;
             List<DOFinJournal> journals = new List<DOFinJournal>();
             double bankAmount = amount;
-            int auditNum = GetNextAuditNumber();
             DOFinAccountGL bankAccount = helper.Store.Find<DOFinAccountGL>(line.GLBankAccountID);
             DOFinAccountGL transactionAccount = helper.Store.Find<DOFinAccountGL>(line.TransactionGLAccountID);
             bool bankForeign = IsForeignCurrency(bankAccount);
@@ -195,20 +193,6 @@ namespace Mellelix.BFClient
                     ? Math.Round(otherAmount * GetCurrencyRateLatestAvailable(transactionAccount.CurrencyID, line.TransactionDate).ExchangeRate, 2)
                     : homeAmount;
                 AddExchangeAdjustJournal(journals, transactionAccount, otherAmount, otherHomeAmount, !received);
-                DOFinBankStatementTran mirror = CreateBankStatementTran(transactionAccount);
-                mirror.Code = bankAccount.AccountCode;
-                mirror.TransactionGLAccountID = line.GLBankAccountID;
-                mirror.Payee = line.Payee;
-                mirror.Description = line.Description;
-                mirror.Credit = received ? 0 : otherAmount;
-                mirror.Debit = received ? otherAmount : 0;
-                mirror.EnteredExchangeRate = line.EnteredExchangeRate;
-                mirror.ExchangeRate = line.ExchangeRate;
-                mirror.TaxGroupID = line.TaxGroupID;
-                mirror.TransactionDate = line.TransactionDate;
-                mirror.IsPosted = true;
-                mirror.AuditNum = auditNum;
-                StoreLine(mirror);
             }
             else
             {
@@ -235,13 +219,24 @@ namespace Mellelix.BFClient
             // Between two foreign currencies what their rates leave over stays with the bank account.
             double difference = transfer ? Math.Round(journals.Sum(x => x.Debit - x.Credit), 2) : 0;
             AddJournal(journals, line.GLBankAccountID, Math.Abs(difference), difference < 0);
+            int auditNum = PostJournals(journals);
 
-            DateTime now = DateTime.Now;
-            foreach (DOFinJournal journal in journals)
+            if (transfer)
             {
-                journal.AuditNum = auditNum;
-                journal.DatePosted = now;
-                helper.Store.Insert(journal);
+                DOFinBankStatementTran mirror = CreateBankStatementTran(transactionAccount);
+                mirror.Code = bankAccount.AccountCode;
+                mirror.TransactionGLAccountID = line.GLBankAccountID;
+                mirror.Payee = line.Payee;
+                mirror.Description = line.Description;
+                mirror.Credit = received ? 0 : otherAmount;
+                mirror.Debit = received ? otherAmount : 0;
+                mirror.EnteredExchangeRate = line.EnteredExchangeRate;
+                mirror.ExchangeRate = line.ExchangeRate;
+                mirror.TaxGroupID = line.TaxGroupID;
+                mirror.TransactionDate = line.TransactionDate;
+                mirror.IsPosted = true;
+                mirror.AuditNum = auditNum;
+                StoreLine(mirror);
             }
             // The tax detail records the line's amount, in the home currency, with the tax it contains.
             helper.Store.Insert(new DOFinTaxDetail
@@ -314,10 +309,9 @@ namespace Mellelix.BFClient
         /// <summary>Reverses a posted line: its journals and tax detail swapped under a new audit number, and a reversing line.</summary>
         public void ReverseBankStatementTran(DOFinBankStatementTran line)
         {
-            int auditNum = GetNextAuditNumber();
+            int auditNum = PostJournals(helper.Store.Query<DOFinJournal>(x => x.AuditNum == line.AuditNum)
+                .Select(x => new DOFinJournal { AccountID = x.AccountID, Debit = x.Credit, Credit = x.Debit }).ToList());
             DateTime now = DateTime.Now;
-            foreach (DOFinJournal journal in helper.Store.Query<DOFinJournal>(x => x.AuditNum == line.AuditNum))
-                helper.Store.Insert(new DOFinJournal { AccountID = journal.AccountID, Debit = journal.Credit, Credit = journal.Debit, AuditNum = auditNum, DatePosted = now });
             foreach (DOFinTaxDetail detail in helper.Store.Query<DOFinTaxDetail>(x => x.AuditNum == line.AuditNum))
                 helper.Store.Insert(new DOFinTaxDetail { AuditNum = auditNum, TaxGroupID = detail.TaxGroupID, TaxDate = now, TotalAmount = -detail.TotalAmount, TaxAmount = -detail.TaxAmount });
 

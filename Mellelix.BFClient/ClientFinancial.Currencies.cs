@@ -58,8 +58,7 @@ namespace Mellelix.BFClient
         /// </summary>
         public void PerformForeignCurrencyRevaluation(DateTime revaluationDate)
         {
-            int auditNum = GetNextAuditNumber();
-            DateTime now = DateTime.Now;
+            List<DOFinJournal> journals = new List<DOFinJournal>();
             foreach (DOFinAccountGL adjustAccount in helper.Store.Query<DOFinAccountGL>(x => x.ForeignCurrencyParentID != 0))
             {
                 DOFinAccountGL bankAccount = helper.Store.Find<DOFinAccountGL>(adjustAccount.ForeignCurrencyParentID);
@@ -67,17 +66,10 @@ namespace Mellelix.BFClient
                 double balance = GetAccountBalanceByYear(bankAccount.AccountID, 0, revaluationDate).Total;
                 double homeValue = Math.Round(balance + GetAccountBalanceByYear(adjustAccount.AccountID, 0, revaluationDate).Total, 2);
                 double difference = Math.Round(balance / GetCurrencyRateLatestAvailable(currency.CurrencyID, revaluationDate).ExchangeRate - homeValue, 2);
-
-                List<DOFinJournal> journals = new List<DOFinJournal>();
                 AddJournal(journals, adjustAccount.AccountID, Math.Abs(difference), difference > 0);
                 AddJournal(journals, currency.RealisedGainLossAccountID, Math.Abs(difference), difference < 0);
-                foreach (DOFinJournal journal in journals)
-                {
-                    journal.AuditNum = auditNum;
-                    journal.DatePosted = now;
-                    helper.Store.Insert(journal);
-                }
             }
+            PostJournals(journals);
         }
     }
 }

@@ -1,6 +1,6 @@
 namespace Mellelix.CommonUtilities
 {
-    /// <summary>How an amount carries its tax. The tests name each mode several ways; each alias has its mode's value.</summary>
+    /// <summary>How an amount carries its tax. Each mode goes by several names, which share its value.</summary>
     public enum TaxModeType
     {
         /// <summary>No tax is worked out on the amount.</summary>

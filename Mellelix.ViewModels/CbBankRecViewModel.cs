@@ -105,7 +105,7 @@ namespace Mellelix.ViewModels
         {
             foreach (DOFinBankStatementTran line in StatementLinesSource.Where(x => !IsBlank(x)))
             {
-                if (!line.IsPosted && line.HasChildren && !IsParentValid(line, out bool auto, out bool statementCheck))
+                if (!line.IsPosted && line.HasChildren && !IsParentValid(line, out _, out _))
                 {
                     _messageBoxService.ShowError("The dissection of a line does not add up to the line.");
                     return;

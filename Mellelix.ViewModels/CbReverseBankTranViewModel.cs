@@ -25,8 +25,6 @@ namespace Mellelix.ViewModels
 
         private void Reverse()
         {
-            if (SelectedStatementLine == null)
-                return;
             if (_messageBoxService.ShowYesNo("Reverse the transaction of " + SelectedStatementLine.Payee + "?") != CustomDialogResults.Yes)
                 return;
             ClientFinancial.ReverseBankStatementTran(SelectedStatementLine);
