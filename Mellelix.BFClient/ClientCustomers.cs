@@ -90,10 +90,7 @@ namespace Mellelix.BFClient
                 invoice.ProductTransactionID = invoice.ProductTransactionObject.ProductTransactionID;
             DOCustomerInvoice row = (DOCustomerInvoice)invoice.Clone();
             row.ProductTransactionObject = null;
-            if (helper.Store.Find<DOCustomerInvoice>(invoice.InvoiceID) == null)
-                invoice.InvoiceID = helper.Store.Insert(row).InvoiceID;
-            else
-                helper.Store.Update(row);
+            invoice.InvoiceID = helper.Store.Save(row).InvoiceID;
             return invoice;
         }
 
@@ -189,9 +186,7 @@ namespace Mellelix.BFClient
 
         public DOCustomerBudget SaveCustomerBudget(DOCustomerBudget budget)
         {
-            if (budget.CustomerBudgetID == 0)
-                return helper.Store.Insert(budget);
-            return helper.Store.Update(budget);
+            return helper.Store.Save(budget);
         }
 
         public DOCustomerBudget GetCustomerBudget(int customerId, DateTime budgetDate)
@@ -222,9 +217,7 @@ namespace Mellelix.BFClient
 
         public DOPeriodicCharge SavePeriodicCharge(DOPeriodicCharge periodicCharge)
         {
-            if (periodicCharge.PeriodicChargeID == 0)
-                return helper.Store.Insert(periodicCharge);
-            return helper.Store.Update(periodicCharge);
+            return helper.Store.Save(periodicCharge);
         }
 
         public List<DOPeriodicCharge> GetPeriodicChargesByEntity(PeriodicChargeEntityType entityType, int entityID)

@@ -136,14 +136,14 @@ namespace Mellelix.BFClient
             SetTransactionGLAccountID(line);
             if (GetBankAccountByGL(line.TransactionGLAccountID) != null)
                 line.TaxGroupID = GetTaxGroups(false).First(x => x.GroupType == TaxGroupType.Exempt).TaxGroupID;
-            StoreLine(line);
+            helper.Store.Save(line);
             foreach (DOFinBankStatementTran child in line.Children ?? new List<DOFinBankStatementTran>())
             {
                 SetTransactionGLAccountID(child);
                 child.ParentStatementTranID = line.BankStatementTranID;
                 child.GLBankAccountID = line.GLBankAccountID;
                 child.BankStatementID = line.BankStatementID;
-                StoreLine(child);
+                helper.Store.Save(child);
             }
         }
 
@@ -236,7 +236,7 @@ namespace Mellelix.BFClient
                 mirror.TransactionDate = line.TransactionDate;
                 mirror.IsPosted = true;
                 mirror.AuditNum = auditNum;
-                StoreLine(mirror);
+                helper.Store.Save(mirror);
             }
             // The tax detail records the line's amount, in the home currency, with the tax it contains.
             helper.Store.Insert(new DOFinTaxDetail
@@ -328,7 +328,7 @@ namespace Mellelix.BFClient
             reversal.TransactionDate = now;
             reversal.IsPosted = true;
             reversal.AuditNum = auditNum;
-            StoreLine(reversal);
+            helper.Store.Save(reversal);
         }
 
         /// <summary>Splits a posted line in two posted lines of the same posting: the new one takes the amount.</summary>
@@ -342,8 +342,8 @@ namespace Mellelix.BFClient
             part.Debit = line.Credit != 0 ? 0 : amount;
             line.Credit = Math.Round(line.Credit - part.Credit, 2);
             line.Debit = Math.Round(line.Debit - part.Debit, 2);
-            StoreLine(line);
-            StoreLine(part);
+            helper.Store.Save(line);
+            helper.Store.Save(part);
         }
 
         /// <summary>
@@ -375,14 +375,6 @@ namespace Mellelix.BFClient
         {
             if (line.TransactionGLAccountID == 0 && line.TransactionGLAccount != null)
                 line.TransactionGLAccountID = line.TransactionGLAccount.AccountID;
-        }
-
-        private void StoreLine(DOFinBankStatementTran line)
-        {
-            if (line.BankStatementTranID == 0)
-                helper.Store.Insert(line);
-            else
-                helper.Store.Update(line);
         }
 
         #endregion

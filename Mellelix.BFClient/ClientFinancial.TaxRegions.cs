@@ -12,7 +12,7 @@ namespace Mellelix.BFClient
 
         public DOFinTaxRegion SaveTaxRegion(DOFinTaxRegion taxRegion)
         {
-            return taxRegion.TaxRegionID == 0 ? helper.Store.Insert(taxRegion) : helper.Store.Update(taxRegion);
+            return helper.Store.Save(taxRegion);
         }
 
         public void DeleteTaxRegion(DOFinTaxRegion taxRegion)

@@ -45,19 +45,13 @@ namespace Mellelix.BFClient
         /// </summary>
         public DOFinAccountGL SaveGLAccount(DOFinAccountGL account)
         {
-            if (account.AccountID == 0)
-                helper.Store.Insert(account);
-            else
-                helper.Store.Update(account);
+            helper.Store.Save(account);
             DOFinAccountBank bank = account.BankAccount;
             if (bank == null)
                 return account;
 
             bank.AccountID = account.AccountID;
-            if (bank.BankAccountID == 0)
-                helper.Store.Insert(bank);
-            else
-                helper.Store.Update(bank);
+            helper.Store.Save(bank);
             if (IsForeignCurrency(account) && GetGLForeignCurrencyAdjustAccount(account.AccountID) == null)
                 helper.Store.Insert(new DOFinAccountGL
                 {

@@ -50,7 +50,7 @@ namespace Mellelix.BFClient
         /// <summary>Inserts or updates the type. updateTypeLocations is not acted on: the type-location rows keep their own GL codes.</summary>
         public DOFixedAssetType SaveFixedAssetType(DOFixedAssetType type, bool updateTypeLocations)
         {
-            return type.FixedAssetTypeID == 0 ? helper.Store.Insert(type) : helper.Store.Update(type);
+            return helper.Store.Save(type);
         }
 
         /// <summary>Deletes the type and its type-location rows.</summary>
@@ -74,7 +74,7 @@ namespace Mellelix.BFClient
 
         public DOFixedAssetLocation SaveFixedAssetLocation(DOFixedAssetLocation location)
         {
-            return location.FixedAssetLocationID == 0 ? helper.Store.Insert(location) : helper.Store.Update(location);
+            return helper.Store.Save(location);
         }
 
         /// <summary>Deletes the location and its type-location rows.</summary>
@@ -97,7 +97,7 @@ namespace Mellelix.BFClient
 
         public DOFixedAssetTypeLoc SaveFixedAssetTypeLocation(DOFixedAssetTypeLoc typeLoc)
         {
-            return typeLoc.FixedAssetTypeLocID == 0 ? helper.Store.Insert(typeLoc) : helper.Store.Update(typeLoc);
+            return helper.Store.Save(typeLoc);
         }
 
         public List<DOFixedAssetGroup> GetFixedAssetGroups()
@@ -144,19 +144,13 @@ namespace Mellelix.BFClient
         {
             DOFixedAsset row = (DOFixedAsset)asset.Clone();
             row.AssetDepreciations = null;
-            if (asset.AssetID == 0)
-                asset.AssetID = helper.Store.Insert(row).AssetID;
-            else
-                helper.Store.Update(row);
+            asset.AssetID = helper.Store.Save(row).AssetID;
 
             foreach (DOFixedAssetDepreciation depreciation in asset.AssetDepreciations)
             {
                 depreciation.AssetID = asset.AssetID;
                 depreciation.CurrentBookValue = BookValue(asset, depreciation).CurrentBookValue;
-                if (depreciation.FixedAssetDepreciationID == 0)
-                    helper.Store.Insert(depreciation);
-                else
-                    helper.Store.Update(depreciation);
+                helper.Store.Save(depreciation);
             }
             return asset;
         }

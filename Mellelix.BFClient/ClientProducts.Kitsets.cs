@@ -28,10 +28,7 @@ namespace Mellelix.BFClient
                 component.ComponentProductID = component.ComponentObject.ProductID;
                 DOProductComponent row = (DOProductComponent)component.Clone();
                 row.ComponentObject = null;
-                if (component.ProductComponentID == 0)
-                    component.ProductComponentID = helper.Store.Insert(row).ProductComponentID;
-                else
-                    helper.Store.Update(row);
+                component.ProductComponentID = helper.Store.Save(row).ProductComponentID;
             }
         }
     }

@@ -110,10 +110,7 @@ namespace Mellelix.BFClient
                 line.ProductTransactionID = transaction.ProductTransactionID;
                 DOProductTransactionLine row = (DOProductTransactionLine)line.Clone();
                 row.SerialNumbers = new List<string>(line.SerialNumbers ?? new List<string>());
-                if (line.ProductTransactionLineID == 0)
-                    line.ProductTransactionLineID = helper.Store.Insert(row).ProductTransactionLineID;
-                else
-                    helper.Store.Update(row);
+                line.ProductTransactionLineID = helper.Store.Save(row).ProductTransactionLineID;
             }
 
             switch (transaction.TransactionType)
@@ -187,10 +184,7 @@ namespace Mellelix.BFClient
         {
             DOProductTransaction row = (DOProductTransaction)transaction.Clone();
             row.TransactionLines = null;
-            if (transaction.ProductTransactionID == 0)
-                transaction.ProductTransactionID = helper.Store.Insert(row).ProductTransactionID;
-            else
-                helper.Store.Update(row);
+            transaction.ProductTransactionID = helper.Store.Save(row).ProductTransactionID;
         }
 
         /// <summary>Adds the quantity (taken off when negative) to the stock at the location and to the product's total.</summary>

@@ -72,10 +72,7 @@ namespace Mellelix.BFClient
 
             DOProduct row = (DOProduct)product.Clone();
             row.PricingPromos = null;
-            if (helper.Store.Find<DOProduct>(product.ProductID) == null)
-                product.ProductID = helper.Store.Insert(row).ProductID;
-            else
-                helper.Store.Update(row);
+            product.ProductID = helper.Store.Save(row).ProductID;
 
             if (product.PricingPromos != null)
             {
@@ -83,10 +80,7 @@ namespace Mellelix.BFClient
                 {
                     promo.ProductID = product.ProductID;
                     promo.UpdatedDate = DateTime.Now;
-                    if (promo.ProductPricingPromoID == 0)
-                        helper.Store.Insert(promo);
-                    else
-                        helper.Store.Update(promo);
+                    helper.Store.Save(promo);
                 }
             }
 
@@ -116,9 +110,7 @@ namespace Mellelix.BFClient
 
         public DOProductBarcode SaveBarcode(DOProductBarcode barcode)
         {
-            if (barcode.ProductBarcodeID == 0)
-                return helper.Store.Insert(barcode);
-            return helper.Store.Update(barcode);
+            return helper.Store.Save(barcode);
         }
 
         #endregion
@@ -206,10 +198,7 @@ namespace Mellelix.BFClient
             if (helper.Store.Query<DOProductLocation>(x => !x.IsDeleted && x.ProductLocationID != location.ProductLocationID && x.Description == location.Description).Any())
                 throw new ValidationException("There is a location named " + location.Description + " already.");
 
-            if (location.ProductLocationID == 0)
-                helper.Store.Insert(location);
-            else
-                helper.Store.Update(location);
+            helper.Store.Save(location);
 
             foreach (DOProduct product in helper.Store.Query<DOProduct>(x => !x.IsDeleted))
                 GetOrCreateProductBalance(product.ProductID, location.ProductLocationID);

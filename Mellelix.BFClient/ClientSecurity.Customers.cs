@@ -13,9 +13,7 @@ namespace Mellelix.BFClient
         /// <summary>Stores the contact detail (new or existing); a new one gets its ContactDetailID.</summary>
         public DOContactDetail SaveContactDetail(DOContactDetail contactDetail)
         {
-            if (helper.Store.Find<DOContactDetail>(contactDetail.ContactDetailID) == null)
-                return helper.Store.Insert(contactDetail);
-            return helper.Store.Update(contactDetail);
+            return helper.Store.Save(contactDetail);
         }
     }
 }

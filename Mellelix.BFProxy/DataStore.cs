@@ -91,6 +91,12 @@ namespace Mellelix.BFProxy
             return row;
         }
 
+        /// <summary>Stores the row: inserts it when its key is not stored yet, else replaces the stored one.</summary>
+        public T Save<T>(T row) where T : DOBase
+        {
+            return Table<T>().Any(x => GetKey(x) == GetKey(row)) ? Update(row) : Insert(row);
+        }
+
         public void Delete<T>(T row) where T : DOBase
         {
             Table<T>().RemoveAll(x => GetKey(x) == GetKey(row));
