@@ -124,7 +124,7 @@ namespace Mellelix.BFClient
                 double tax = helper.ClientFinancial.CalculateTax(line.TaxGroupID, TaxModeType.Exclusive, line.TransactionLineTotal, out double net);
                 journals.Add(new DOFinJournal { AccountID = settings.Financials_CtlLnkCustomerControl, Debit = Math.Round(net + tax, 2) });
                 journals.Add(new DOFinJournal { AccountID = settings.Financials_CtlLnkSales, Credit = net });
-                journals.Add(new DOFinJournal { AccountID = helper.ClientFinancial.GetTaxRate(line.TaxGroupID).SalesTaxAccountID, Credit = tax });
+                journals.Add(new DOFinJournal { AccountID = helper.ClientFinancial.TaxAccountID(line.TaxGroupID, true), Credit = tax });
                 taxDetails.Add(new DOFinTaxDetail { TaxGroupID = line.TaxGroupID, TaxDate = invoice.InvoiceDate, TotalAmount = Math.Round(net + tax, 2), TaxAmount = tax });
             }
             if (journals.Count > 0)

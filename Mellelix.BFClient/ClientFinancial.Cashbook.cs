@@ -43,7 +43,8 @@ namespace Mellelix.BFClient
             return helper.Store.Query<DOFinTaxDetail>(x => x.TaxDate <= upTo);
         }
 
-        private int TaxAccountID(int taxGroupID, bool received)
+        /// <summary>The GL account that the tax group's tax goes to: its sales tax account for money received, else its purchase tax account.</summary>
+        public int TaxAccountID(int taxGroupID, bool received)
         {
             DOFinTaxRate rate = GetTaxRate(taxGroupID);
             return received ? rate.SalesTaxAccountID : rate.PurchaseTaxAccountID;
@@ -94,6 +95,20 @@ namespace Mellelix.BFClient
             int journals = helper.Store.Query<DOFinJournal>().Select(x => x.AuditNum).DefaultIfEmpty().Max();
             int statements = helper.Store.Query<DOFinBankStatement>().Select(x => x.AuditNum).DefaultIfEmpty().Max();
             return Math.Max(journals, statements) + 1;
+        }
+
+        /// <summary>Posts the journals as one posting, under a new audit number; returns the number.</summary>
+        public int PostJournals(List<DOFinJournal> journals)
+        {
+            int auditNum = GetNextAuditNumber();
+            DateTime now = DateTime.Now;
+            foreach (DOFinJournal journal in journals)
+            {
+                journal.AuditNum = auditNum;
+                journal.DatePosted = now;
+                helper.Store.Insert(journal);
+            }
+            return auditNum;
         }
 
         private static void AddJournal(List<DOFinJournal> journals, int accountID, double amount, bool debit)
