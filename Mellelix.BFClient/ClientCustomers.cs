@@ -102,9 +102,9 @@ namespace Mellelix.BFClient
 
         /// <summary>
         /// Posts the invoice as one piece: posts its product transaction, stores the charge-to and delivery contacts,
-        /// posts the sales to the GL (the gross to the customer control account, the net to sales, the tax to the
-        /// tax group's sales tax account) and stores the invoice posted. Without a customer control account nothing
-        /// is written.
+        /// posts the sales to the GL (each line at its total to the cent: the gross to the customer control account, the
+        /// net to sales, the tax to the tax group's sales tax account) and stores the invoice posted. Without a customer
+        /// control account nothing is written.
         /// </summary>
         public DOCustomerInvoice PostCustomerInvoiceAtomic(DOCustomerInvoice invoice, DOProductTransaction transaction, DOContactDetail chargeTo, DOContactDetail delivery)
         {
@@ -121,7 +121,7 @@ namespace Mellelix.BFClient
             List<DOFinTaxDetail> taxDetails = new List<DOFinTaxDetail>();
             foreach (DOProductTransactionLine line in transaction.TransactionLines.Where(x => x.TransactionLineTotal != 0))
             {
-                double tax = helper.ClientFinancial.CalculateTax(line.TaxGroupID, TaxModeType.Exclusive, line.TransactionLineTotal, out double net);
+                double tax = helper.ClientFinancial.CalculateTax(line.TaxGroupID, TaxModeType.Exclusive, Math.Round(line.TransactionLineTotal, 2), out double net);
                 journals.Add(new DOFinJournal { AccountID = settings.Financials_CtlLnkCustomerControl, Debit = Math.Round(net + tax, 2) });
                 journals.Add(new DOFinJournal { AccountID = settings.Financials_CtlLnkSales, Credit = net });
                 journals.Add(new DOFinJournal { AccountID = helper.ClientFinancial.TaxAccountID(line.TaxGroupID, true), Credit = tax });

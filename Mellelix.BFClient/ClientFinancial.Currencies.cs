@@ -34,10 +34,10 @@ namespace Mellelix.BFClient
             helper.Store.Update(rate);
         }
 
-        /// <summary>The currency's last rate dated on or before the date.</summary>
+        /// <summary>The currency's last rate dated on or before the date; a date means its whole day.</summary>
         public DOCurrencyRate GetCurrencyRateLatestAvailable(int currencyID, DateTime date)
         {
-            return helper.Store.Query<DOCurrencyRate>(x => x.CurrencyID == currencyID && x.RateDate <= date).OrderBy(x => x.RateDate).LastOrDefault();
+            return helper.Store.Query<DOCurrencyRate>(x => x.CurrencyID == currencyID && x.RateDate < date.Date.AddDays(1)).OrderBy(x => x.RateDate).LastOrDefault();
         }
 
         public bool IsForeignCurrency(DOFinAccountGL account)

@@ -63,11 +63,11 @@ namespace Mellelix.BFClient
             return account;
         }
 
-        /// <summary>The balance of an account at a date, or at that date so many financial years back.</summary>
+        /// <summary>The balance of an account at the end of a date's day, or of that day so many financial years back.</summary>
         public DOFinAccountBalance GetAccountBalanceByYear(int accountID, int yearsBack, DateTime asAt)
         {
-            DateTime to = asAt.AddYears(-yearsBack);
-            double total = helper.Store.Query<DOFinJournal>(x => x.AccountID == accountID && x.DatePosted <= to).Sum(x => x.Debit - x.Credit);
+            DateTime to = asAt.Date.AddDays(1).AddYears(-yearsBack);
+            double total = helper.Store.Query<DOFinJournal>(x => x.AccountID == accountID && x.DatePosted < to).Sum(x => x.Debit - x.Credit);
             return new DOFinAccountBalance { AccountID = accountID, Total = Math.Round(total, 2) };
         }
     }

@@ -59,7 +59,7 @@ namespace Mellelix.ViewModels
 
         /// <summary>
         /// Checks that a dissected line's children add up to it. A tax inclusive line balances its children
-        /// itself: the children entered tax exclusive are grossed up, and a rounding child takes what is left.
+        /// itself: the children entered tax exclusive are grossed up, and a rounding child takes what is left, if anything.
         /// </summary>
         public bool IsParentValid(DOFinBankStatementTran line, out bool auto, out bool statementCheck)
         {
@@ -73,16 +73,20 @@ namespace Mellelix.ViewModels
                     SetAmount(child, received, Math.Round(net + tax, 2));
                     child.TaxMode = TaxModeType.Inclusive;
                 }
-                DOFinBankStatementTran first = line.Children[0];
-                DOFinBankStatementTran rounding = ClientFinancial.CreateBankStatementTran(line.GLBankAccount);
-                rounding.Payee = "Rounding";
-                rounding.TransactionGLAccountID = first.TransactionGLAccountID;
-                rounding.TaxGroupID = first.TaxGroupID;
-                rounding.TaxMode = TaxModeType.Inclusive;
-                rounding.TransactionDate = line.TransactionDate;
-                rounding.IsReconciled = line.IsReconciled;
-                SetAmount(rounding, received, Math.Round(Amount(line, received) - line.Children.Sum(x => Amount(x, received)), 2));
-                line.Children.Add(rounding);
+                double left = Math.Round(Amount(line, received) - line.Children.Sum(x => Amount(x, received)), 2);
+                if (left != 0)
+                {
+                    DOFinBankStatementTran first = line.Children[0];
+                    DOFinBankStatementTran rounding = ClientFinancial.CreateBankStatementTran(line.GLBankAccount);
+                    rounding.Payee = "Rounding";
+                    rounding.TransactionGLAccountID = first.TransactionGLAccountID;
+                    rounding.TaxGroupID = first.TaxGroupID;
+                    rounding.TaxMode = TaxModeType.Inclusive;
+                    rounding.TransactionDate = line.TransactionDate;
+                    rounding.IsReconciled = line.IsReconciled;
+                    SetAmount(rounding, received, left);
+                    line.Children.Add(rounding);
+                }
             }
             statementCheck = Math.Round(line.Children.Sum(x => Amount(x, received)), 2) == Amount(line, received);
             return statementCheck;

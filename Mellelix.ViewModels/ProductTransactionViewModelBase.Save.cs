@@ -17,10 +17,13 @@ namespace Mellelix.ViewModels
 
         public ICommand SerialNumberCommand { get; }
 
-        /// <summary>Brings the totals up to date and saves (and with post, posts) the current transaction; it stays current.</summary>
+        /// <summary>
+        /// Brings the totals up to date and saves (and with post, posts) the current transaction; it stays current.
+        /// A posted transaction is not saved or posted again.
+        /// </summary>
         private void SaveTransaction(bool post)
         {
-            if (CurrentTransaction == null)
+            if (CurrentTransaction == null || CurrentTransaction.IsPosted)
                 return;
             CalculateTaxTotals();
             try

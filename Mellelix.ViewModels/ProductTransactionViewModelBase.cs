@@ -84,7 +84,10 @@ namespace Mellelix.ViewModels
                 CurrentTransaction.LocationToID = location.ProductLocationID;
         }
 
-        /// <summary>Shows the location's transactions; the answer starts a new one or opens the selected one.</summary>
+        /// <summary>
+        /// Shows the location's transactions; the answer starts a new one (a transfer's takes the to-location already
+        /// chosen) or opens the selected one.
+        /// </summary>
         private void ManageLocationTransactions(DOProductLocation location)
         {
             ManageLocationTransactionsVM = CreateManageTransactionsViewModel(location);
@@ -97,7 +100,11 @@ namespace Mellelix.ViewModels
                     OpenTransaction(CurrentClientHelper.ClientProducts.GetProductTransactionByIDFull(ManageLocationTransactionsVM.SelectedTransaction.ProductTransactionID));
             }
             else
+            {
                 OpenTransaction(CurrentClientHelper.ClientProducts.CreateProductTransaction(TransactionType, location));
+                if (TransactionType == ProductTransactionType.Transfer && selectedToLocation != null)
+                    CurrentTransaction.LocationToID = selectedToLocation.ProductLocationID;
+            }
         }
 
         /// <summary>Makes the transaction current with its first line selected (a blank one when it has none).</summary>

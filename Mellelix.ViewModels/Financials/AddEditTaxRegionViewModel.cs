@@ -11,11 +11,18 @@ namespace Mellelix.ViewModels
         public AddEditTaxRegionViewModel()
         {
             CurrentTaxRegion = new DOFinTaxRegion();
-            SaveCommand = new SimpleCommand(x => CurrentClientHelper.ClientFinancial.SaveTaxRegion(CurrentTaxRegion), x => !String.IsNullOrWhiteSpace(CurrentTaxRegion.TaxRegion));
+            SaveCommand = new SimpleCommand(x => Save(), x => !String.IsNullOrWhiteSpace(CurrentTaxRegion.TaxRegion));
         }
 
         public DOFinTaxRegion CurrentTaxRegion { get; set; }
 
         public ICommand SaveCommand { get; }
+
+        /// <summary>Stores the region; the next save adds a new one.</summary>
+        private void Save()
+        {
+            CurrentClientHelper.ClientFinancial.SaveTaxRegion(CurrentTaxRegion);
+            CurrentTaxRegion = new DOFinTaxRegion();
+        }
     }
 }

@@ -141,6 +141,29 @@ namespace Mellelix.Tests.Customers_Tests
             // throws here instead of failing with this message.
             Assert.IsNotNull(customerinvoice, string.Format("CustomerInvoice with InvoiceID of {0} was not found in the database", customerinvoice.InvoiceID));
         }
+
+        [TestMethod]
+        public void PostCustomerInvoiceAtomic_PartCentLine_JournalsBalance()
+        {
+            var productTransaction = Helper_Get_ProductTransaction(Helper_Get_ProductLocation(locationNameOfChristchurch));
+            var product = Helper_AddProduct("KTL-200", "Kettle");
+            // 2.5 x 13.99 is 34.975: a line total that is not a whole number of cents.
+            var line = new DOProductTransactionLine { ProductIDReference = product.ProductID, ProductCode = product.ProductCode, TaxGroupID = product.TaxGroupID, Quantity = 2.5, Rate = 13.99 };
+            line.Recalculate();
+            productTransaction.TransactionLines.Add(line);
+            _currentInvoice.CustomerID = _customerViewModel.CurrentCustomer.CustomerID;
+            var controlGL = Helper_AddGLAccount();
+            _customerEnterInvoiceViewModel.CurrentApplicationSettingContext.Financials_CtlLnkCustomerControl = controlGL.AccountID;
+            _customerEnterInvoiceViewModel.CurrentClientHelper.ClientSecurity.SaveApplicationSettings(_customerEnterInvoiceViewModel.CurrentApplicationSettingContext);
+
+            _customerEnterInvoiceViewModel.CurrentClientHelper.ClientCustomers.PostCustomerInvoiceAtomic(_currentInvoice, productTransaction,
+                _customerEnterInvoiceViewModel.CurrentClientHelper.ClientSecurity.CreateContactDetail(), _customerEnterInvoiceViewModel.CurrentClientHelper.ClientSecurity.CreateContactDetail());
+
+            // Debits equal credits to the cent, across every account posted to.
+            var clientFinancial = _customerEnterInvoiceViewModel.CurrentClientHelper.ClientFinancial;
+            var journals = clientFinancial.GetGLAccounts().SelectMany(x => clientFinancial.GetAccountTransactionsByDatePosted(x.AccountID, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1), true)).ToList();
+            Assert.AreEqual(journals.Sum(x => (decimal)x.Debit), journals.Sum(x => (decimal)x.Credit));
+        }
         #endregion
 
         #region CustomerBudget Tests

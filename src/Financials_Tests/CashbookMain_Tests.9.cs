@@ -60,8 +60,8 @@ namespace Mellelix.Tests.Financials_Tests
             List<DOFinBankStatementTran> statement = vm.CurrentClientHelper.ClientFinancial.GetBankStatementCurrent(vm.SelectedBankAccount);
 
             if ((statement[0]).Credit != 1000) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected 1000.00", (statement[0]).Credit));
-            // The save is expected to produce four child lines under the parent.
-            if ((statement[0]).Children.Count != 4) Assert.Fail(string.Format("Bank Statement Child Count: {0}  Expected 3", (statement[0]).Children.Count));
+            // The save is expected to produce three child lines under the parent.
+            if ((statement[0]).Children.Count != 3) Assert.Fail(string.Format("Bank Statement Child Count: {0}  Expected 3", (statement[0]).Children.Count));
             // The children must sum to the parent: 575 + 425.01 + (-0.01) = 1000.00.
             if (((DOFinBankStatementTran)(statement[0]).Children[0]).Credit != 575) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected 575.00", ((DOFinBankStatementTran)(statement[0]).Children[0]).Credit));
             if (((DOFinBankStatementTran)(statement[0]).Children[1]).Credit != 425.01) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected 425.01", ((DOFinBankStatementTran)(statement[0]).Children[1]).Credit));
@@ -69,6 +69,20 @@ namespace Mellelix.Tests.Financials_Tests
             if (((DOFinBankStatementTran)(statement[0]).Children[2]).Credit != -0.01) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected -0.01", ((DOFinBankStatementTran)(statement[0]).Children[2]).Credit));
 
             Assert.IsTrue(true);
+        }
+
+        [TestMethod()]
+        [TestCategory("Cashbook")]
+        public void BankStatementSavedTwice_OneRoundingChild()
+        {
+            // The children gross up to 575 and 424.99, so the first save adds a rounding child of
+            // 0.01; after it the children add up to the line, and the second save adds none.
+            CbBankRecViewModel vm = GetDefaultViewModel(true, 369.56, 0);
+            vm.SaveStatementCommand.Execute(true);
+            vm.SaveStatementCommand.Execute(true);
+            List<DOFinBankStatementTran> statement = vm.CurrentClientHelper.ClientFinancial.GetBankStatementCurrent(vm.SelectedBankAccount);
+
+            CollectionAssert.AreEqual(new[] { 575, 424.99, 0.01 }, statement[0].Children.Select(x => x.Credit).ToList());
         }
 
         [TestMethod()]
@@ -130,7 +144,7 @@ namespace Mellelix.Tests.Financials_Tests
             List<DOFinBankStatementTran> statement = vm.CurrentClientHelper.ClientFinancial.GetBankStatementCurrent(vm.SelectedBankAccount);
 
             if ((statement[0]).Debit != 1000) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected 1000.00", (statement[0]).Debit));
-            if ((statement[0]).Children.Count != 4) Assert.Fail(string.Format("Bank Statement Child Count: {0}  Expected 3", (statement[0]).Children.Count));
+            if ((statement[0]).Children.Count != 3) Assert.Fail(string.Format("Bank Statement Child Count: {0}  Expected 3", (statement[0]).Children.Count));
             // Debit children follow the same split as the credit case: 575 + 425.01 - 0.01 =
             // 1000.00.
             if (((DOFinBankStatementTran)(statement[0]).Children[0]).Debit != 575) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected 575.00", ((DOFinBankStatementTran)(statement[0]).Children[0]).Debit));

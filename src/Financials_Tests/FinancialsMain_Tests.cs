@@ -88,6 +88,27 @@ namespace Mellelix.Tests.Financials_Tests
         }
 
         [TestMethod()]
+        [TestCategory("FinancialForeignCurrencyTest")]
+        public void PerformForeignCurrencyRevaluation_DefaultDate_TodaysRateCounts()
+        {
+            DOFinAccountGL foreignAccount;
+            DateTime testDate;
+            CashbookMain_Tests.BaseToForeignCurrencyPostStatementLineDebit_Helper(new CbBankRecViewModel(), out testDate, out foreignAccount);
+
+            // A rate entered today carries the time it was entered; the screen's default date is today with no time.
+            AddEditCurrencyViewModel addEditCurrencyViewModel = new AddEditCurrencyViewModel() { IsTestMode = true, ExchangeRate = 0.86 };
+            addEditCurrencyViewModel.SelectedCurrency = addEditCurrencyViewModel.Currencies.Single(x => x.ShortCode == "AUD");
+            addEditCurrencyViewModel.OKCommand.Execute(true);
+
+            (InfViewModelBase._messageBoxService as TestMessageBoxService).ShowYesNoResponders.Enqueue(() => CustomDialogResults.Yes);
+            new FinForeignCurrencyRevaluationViewModel().PerformRevaluationCommand.Execute(true);
+
+            // The same loss as a revaluation at the current time: today's rate and today's postings count.
+            DOFinAccountGL gainLossAccount = MainVM.CurrentClientHelper.ClientFinancial.GetGLAccountByCode("1960");
+            Assert.AreEqual(127.88, MainVM.CurrentClientHelper.ClientFinancial.GetAccountBalanceByYear(gainLossAccount.AccountID, 0, DateTime.Now).Total);
+        }
+
+        [TestMethod()]
         public void ValidateAUSBankAccountNumber_Valid_Basic()
         {
             FinAccountViewModel finAccountViewModel = new FinAccountViewModel();

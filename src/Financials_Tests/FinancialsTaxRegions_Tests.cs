@@ -104,6 +104,23 @@ namespace Mellelix.Tests.Financials_Tests
         }
 
         /// <summary>
+        /// Adds two tax regions one after the other on the same screen
+        /// </summary>
+        [TestMethod()]
+        public void AddNewTaxRegion_SecondOnSameScreen_Valid()
+        {
+            ManageTaxRegionsViewModel manageTaxRegionsViewModel = new ManageTaxRegionsViewModel();
+            foreach (string region in new[] { "Chatham Islands", "Ross Dependency" })
+            {
+                manageTaxRegionsViewModel.AddEditTaxRegionVM.CurrentTaxRegion.TaxRegion = region;
+                manageTaxRegionsViewModel.AddEditTaxRegionVM.SaveCommand.Execute(true);
+            }
+
+            List<DOFinTaxRegion> taxRegions = manageTaxRegionsViewModel.CurrentClientHelper.ClientFinancial.GetTaxRegions();
+            CollectionAssert.AreEqual(new[] { "New Zealand", "Chatham Islands", "Ross Dependency" }, taxRegions.Select(x => x.TaxRegion).ToList());
+        }
+
+        /// <summary>
         /// Deletes tax region based on the selected tax region group 
         /// </summary>
         [TestMethod()]

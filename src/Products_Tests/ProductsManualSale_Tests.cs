@@ -1629,5 +1629,40 @@ namespace Mellelix.Tests.Products_Tests
             //Assert
             Assert.AreEqual(1, history.Quantity);
         }
+
+        /// <summary>
+        /// Validate that pressing Process again on a posted manual sale moves no more stock
+        /// </summary>
+        [TestMethod]
+        public void ManualSalePostedProcessAgainProductBalanceInStockQuantity_Valid()
+        {
+            DOProductLocation productLocation = this.Helper_AddProductLocation("Auckland");
+            var product = this.Helper_AddProduct("KTL-200", "Kettle");
+            this.Helper_ReceiveProductSingleItem("KTL-200", "Auckland", 16, 20).ProcessCommand.Execute(true);
+
+            var vm = this.Helper_ManualSaleSingleItem("KTL-200", "Auckland", 4, 35);
+            vm.ProcessCommand.Execute(true);
+            vm.ProcessCommand.Execute(true);
+            DOProductBalance balAfterSale = TestBase.MainVM.CurrentClientHelper.ClientProducts.GetProductBalanceByProductAndLocation(product.ProductID, productLocation.ProductLocationID);
+
+            Assert.AreEqual(12, balAfterSale.InStockQuantity);
+        }
+
+        /// <summary>
+        /// Validate that on a new database's settings a sale line is costed at the latest cost that posted receipts keep
+        /// </summary>
+        [TestMethod]
+        public void ManualSaleSaveOnlyTransactionLineUnitCostDefaultSetting_Valid()
+        {
+            DOProductLocation productLocation = this.Helper_AddProductLocation("Auckland");
+            this.Helper_AddProduct("KTL-200", "Kettle");
+            this.Helper_ReceiveProductSingleItem("KTL-200", "Auckland", 10, 21.50).ProcessCommand.Execute(true);
+            this.Helper_ReceiveProductSingleItem("KTL-200", "Auckland", 6, 24.00).ProcessCommand.Execute(true);
+
+            this.Helper_ManualSaleSingleItem("KTL-200", "Auckland", 3, 35).SaveCommand.Execute(true);
+            var transaction = TestBase.MainVM.CurrentClientHelper.ClientProducts.GetProductSavedTransactions(true, false, productLocation.ProductLocationID, true)[0];
+
+            Assert.AreEqual(24.00, transaction.TransactionLines[0].Cost);
+        }
     }
 }

@@ -261,5 +261,36 @@ namespace Mellelix.Tests.Products_Tests
             // The destination started empty, so it should hold exactly the 3 units moved.
             Assert.AreEqual(3, toProductBalance.InStockQuantity);
         }
+
+        [TestMethod]
+        public void TransferToLocationChosenFirst_Valid()
+        {
+            DOProductLocation locationTo = Helper_AddProductLocation("Christchurch");
+            Helper_AddProductLocation("Auckland");
+            DOProduct productToTransfer = Helper_AddProduct("FAN001", "USB novelty fan");
+            Helper_ReceiveProductSingleItem("FAN001", "Auckland", 5, 100).ProcessCommand.Execute(true);
+
+            TransferProductsViewModel transfer = new TransferProductsViewModel() { IsUnitTest = true };
+            transfer.Locations = new System.Collections.ObjectModel.ObservableCollection<DOProductLocation>(transfer.CurrentClientHelper.ClientProducts.GetProductLocations(false));
+            testUIVservice.ShowDialogResultResponders.Enqueue(() =>
+            {
+                transfer.ManageLocationTransactionsVM.ButtonSelection = ManageTransferProductsTransactionsViewModel.TransactionOption.AddNew;
+                return true;
+            });
+            // The to-location is chosen before the from-location starts the transaction.
+            transfer.SelectedToLocation = transfer.Locations.Single(x => x.Description == "Christchurch");
+            transfer.SelectedFromLocation = transfer.Locations.Single(x => x.Description == "Auckland");
+            transfer.SelectedTransactionLine.ProductCode = "FAN001";
+            testUIVservice.ShowDialogResultResponders.Enqueue(() =>
+            {
+                transfer.ProductLookupVM.EntityLookup.VerifyEntityCode("FAN001");
+                return true;
+            });
+            transfer.CodeCommand.Execute(true);
+            transfer.TransferCommand.Execute(true);
+
+            var productBalances = MainVM.CurrentClientHelper.ClientProducts.GetProductBalances(productToTransfer);
+            Assert.AreEqual(1, productBalances.Single(x => x.ProductLocationID == locationTo.ProductLocationID).InStockQuantity);
+        }
     }
 }
