@@ -85,8 +85,8 @@ namespace Mellelix.ViewModels
         }
 
         /// <summary>
-        /// Shows the location's transactions; the answer starts a new one (a transfer's takes the to-location already
-        /// chosen) or opens the selected one.
+        /// Shows the location's transactions; the answer starts a new one (which takes the other location already
+        /// chosen on the screen) or opens the selected one.
         /// </summary>
         private void ManageLocationTransactions(DOProductLocation location)
         {
@@ -102,8 +102,8 @@ namespace Mellelix.ViewModels
             else
             {
                 OpenTransaction(CurrentClientHelper.ClientProducts.CreateProductTransaction(TransactionType, location));
-                if (TransactionType == ProductTransactionType.Transfer && selectedToLocation != null)
-                    CurrentTransaction.LocationToID = selectedToLocation.ProductLocationID;
+                bool managedFromLocation = ClientProducts.IsManagedFromLocation(TransactionType);
+                OnLocationChanged(managedFromLocation ? selectedToLocation : selectedFromLocation, !managedFromLocation);
             }
         }
 
