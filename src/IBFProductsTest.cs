@@ -37,6 +37,7 @@ namespace Mellelix.Tests
         /// <summary>
         ///A test for CreateProduct
         ///</summary>
+        [TestMethod()]
         public void CreateProductTest()
         {
             // Creates a product through the client products service for the current session.

@@ -137,9 +137,7 @@ namespace Mellelix.Tests.Customers_Tests
 
             var customerinvoice = _customerEnterInvoiceViewModel.CurrentClientHelper.ClientCustomers.PostCustomerInvoiceAtomic(_currentInvoice, productTransaction, _chargeToVM.ContactDetail, _deliveryVM.ContactDetail);
 
-            // customerinvoice.InvoiceID is read while building the message, so a null result
-            // throws here instead of failing with this message.
-            Assert.IsNotNull(customerinvoice, string.Format("CustomerInvoice with InvoiceID of {0} was not found in the database", customerinvoice.InvoiceID));
+            Assert.IsNotNull(customerinvoice, string.Format("CustomerInvoice with InvoiceID of {0} was not found in the database", _currentInvoice.InvoiceID));
         }
 
         [TestMethod]
@@ -271,13 +269,13 @@ namespace Mellelix.Tests.Customers_Tests
             var periodicCharge = _customerViewModel.CurrentClientHelper.ClientCustomers.CreatePeriodicCharge(PeriodicChargeEntityType.Customer, _customerViewModel.CurrentCustomer.CustomerID);
 
             var newGL = Helper_AddGLAccount();
-            // The charge is given a fresh GL account before saving.
-            periodicCharge.GLAccountID = newGL.AccountID;
-
-            // Today's date is set so the saved charge can be found again by due date below.
-            periodicCharge.NextDueDate = DateTime.Today;
             if (periodicCharge != null)
             {
+                // The charge is given a fresh GL account before saving.
+                periodicCharge.GLAccountID = newGL.AccountID;
+
+                // Today's date is set so the saved charge can be found again by due date below.
+                periodicCharge.NextDueDate = DateTime.Today;
                 _customerViewModel.CurrentClientHelper.ClientCustomers.SavePeriodicCharge(periodicCharge);
             }
 

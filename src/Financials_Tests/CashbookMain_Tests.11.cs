@@ -146,6 +146,7 @@ namespace Mellelix.Tests.Financials_Tests
             // This user rate overrides the 0.75 default set when the currency is created, and
             // every expected figure below is derived from it.
             bankRecVM.SelectedStatementLine.ExchangeRateUser = 0.83333;
+            int taxDetailsBefore = bankRecVM.CurrentClientHelper.ClientFinancial.GetTaxDetails(dt.AddDays(1)).Count;
             bankRecVM.PostStatementCommand.Execute(true);
 
             //Get the Cb Posted Bank Statement
@@ -169,7 +170,7 @@ namespace Mellelix.Tests.Financials_Tests
 
             //Get TaxDetails
             List<DOFinTaxDetail> taxDetails =
-                bankRecVM.CurrentClientHelper.ClientFinancial.GetTaxDetails(dt.AddDays(1)).OrderBy(x => x.TaxDetailID).ToList();
+                bankRecVM.CurrentClientHelper.ClientFinancial.GetTaxDetails(dt.AddDays(1)).OrderBy(x => x.TaxDetailID).Skip(taxDetailsBefore).ToList();
                 
 
             //Checks

@@ -133,6 +133,7 @@ namespace Mellelix.Tests.Financials_Tests
             vm.SelectedStatementLine.ExchangeRateUser = 0.83333;
 
             //Post Lodgement
+            int taxDetailsBefore = vm.CurrentClientHelper.ClientFinancial.GetTaxDetails(transDate.AddDays(1)).Count;
             vm.PostStatementCommand.Execute(true);
 
             //Test for expected values
@@ -152,7 +153,7 @@ namespace Mellelix.Tests.Financials_Tests
 
             // Tax details are sorted by ID so that [0] is the earliest record; the checks below
             // expect exactly one.
-            var TaxDetailTrans = vm.CurrentClientHelper.ClientFinancial.GetTaxDetails(transDate.AddDays(1)).OrderBy(x => x.TaxDetailID).ToList();
+            var TaxDetailTrans = vm.CurrentClientHelper.ClientFinancial.GetTaxDetails(transDate.AddDays(1)).OrderBy(x => x.TaxDetailID).Skip(taxDetailsBefore).ToList();
 
             // Only the first statement line is checked, which assumes this posting is the current
             // statement's first entry.
@@ -214,6 +215,7 @@ namespace Mellelix.Tests.Financials_Tests
             DateTime transDate;
             DOFinAccountGL newGLAccount;
 
+            int taxDetailsBefore = vm.CurrentClientHelper.ClientFinancial.GetTaxDetails(DateTime.Now.AddDays(1)).Count;
             // The helper sets up the accounts and posts the line, returning the date and the
             // foreign bank account that the queries below use.
             BaseToForeignCurrencyPostStatementLineDebit_Helper(vm, out transDate, out newGLAccount);
@@ -230,7 +232,7 @@ namespace Mellelix.Tests.Financials_Tests
             var expectedStatement2 = vm.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(newGLForex.AccountID, 
                                                                                                                transDate.AddDays(-1), transDate.AddDays(1), true);
 
-            var TaxDetailTrans = vm.CurrentClientHelper.ClientFinancial.GetTaxDetails(transDate.AddDays(1)).OrderBy(x => x.TaxDetailID).ToList();
+            var TaxDetailTrans = vm.CurrentClientHelper.ClientFinancial.GetTaxDetails(transDate.AddDays(1)).OrderBy(x => x.TaxDetailID).Skip(taxDetailsBefore).ToList();
 
             // The base-currency bank statement keeps the full 1000 entered, with no conversion.
             if (statement[0].Debit != 1000)

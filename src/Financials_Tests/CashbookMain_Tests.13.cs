@@ -212,6 +212,7 @@ namespace Mellelix.Tests.Financials_Tests
             vm.SelectedStatementLine.IsPosted = false;
             // The same reciprocal is given here to six places: 1 / 0.75 ≈ 1.333333.
             vm.SelectedStatementLine.ExchangeRateUser = (double)1.333333;
+            int taxDetailsBefore = vm.CurrentClientHelper.ClientFinancial.GetTaxDetails(testDate.AddDays(1)).Count;
 
             vm.SaveStatementCommand.Execute(true);
             vm.PostStatementCommand.Execute(true);
@@ -229,7 +230,7 @@ namespace Mellelix.Tests.Financials_Tests
             var faAccount = vm.CurrentClientHelper.ClientFinancial.GetGLForeignCurrencyAdjustAccount(foreignAccount.AccountID);
             var journals3 = vm.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(faAccount.AccountID, testDate.AddDays(-1), testDate.AddDays(1), true);
             // Results are ordered by id so that the first detail is the earliest record.
-            var taxDetails = vm.CurrentClientHelper.ClientFinancial.GetTaxDetails(testDate.AddDays(1)).OrderBy(x => x.TaxDetailID).ToList();
+            var taxDetails = vm.CurrentClientHelper.ClientFinancial.GetTaxDetails(testDate.AddDays(1)).OrderBy(x => x.TaxDetailID).Skip(taxDetailsBefore).ToList();
 
             //  Post date is 1 day greater that today's date just to insure the dates will always match.
             if (statement[0].Credit != 1000)
@@ -269,8 +270,7 @@ namespace Mellelix.Tests.Financials_Tests
             {
                 Assert.Fail(String.Format("Foreign Bank Journal Adjustment: {0}  Expected 250.00", journals3[0].Credit));
             }
-            // The exact count of 1 assumes no other tax details fall within the date passed to
-            // GetTaxDetails.
+            // Only the tax details added by this posting are counted; earlier ones are skipped.
             if (taxDetails.Count != 1)
             {
                 Assert.Fail(String.Format("TaxDetail table Count: {0}  Expected 1", taxDetails.Count));

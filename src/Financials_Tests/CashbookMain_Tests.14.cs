@@ -157,6 +157,7 @@ namespace Mellelix.Tests.Financials_Tests
             vmCbStatement.SelectedStatementLine.IsPosted = false;
 
             // Post Transaction
+            int taxDetailsBefore = vmCbStatement.CurrentClientHelper.ClientFinancial.GetTaxDetails(featureStartDate.AddDays(1)).Count;
             vmCbStatement.PostStatementCommand.Execute(true);
 
 
@@ -177,7 +178,7 @@ namespace Mellelix.Tests.Financials_Tests
             List<DOFinJournal> journalList2 = vmCbStatement.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(accountFCA.AccountID,
                                                                         featureStartDate.AddDays(-1), featureStartDate.AddDays(1), true);
             List<DOFinTaxDetail> taxDetailList = vmCbStatement.
-                CurrentClientHelper.ClientFinancial.GetTaxDetails(featureStartDate.AddDays(1)).OrderBy(x => x.TaxDetailID).ToList();
+                CurrentClientHelper.ClientFinancial.GetTaxDetails(featureStartDate.AddDays(1)).OrderBy(x => x.TaxDetailID).Skip(taxDetailsBefore).ToList();
 
             // Bank Statement Line 1
             if (statementList[0].Debit != 750.00)

@@ -155,6 +155,7 @@ namespace Mellelix.Tests.Financials_Tests
             CashbookMain.SelectedStatementLine.TaxMode = TaxModeType.Exclusive;
             CashbookMain.SelectedStatementLine.IsReconciled = false;
             CashbookMain.SelectedStatementLine.IsPosted = false;
+            int taxDetailsBefore = CashbookMain.CurrentClientHelper.ClientFinancial.GetTaxDetails(dt.AddDays(1)).Count;
             
             CashbookMain.PostStatementCommand.Execute(true);
             
@@ -176,7 +177,7 @@ namespace Mellelix.Tests.Financials_Tests
             CashbookMain.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(glAcctExchangeAdjust.AccountID,
                     dt.AddDays(-1), dt.AddDays(1), true);
             List<DOFinTaxDetail> tds =
-                CashbookMain.CurrentClientHelper.ClientFinancial.GetTaxDetails(dt.AddDays(1)).OrderBy(x => x.TaxDetailID).ToList();
+                CashbookMain.CurrentClientHelper.ClientFinancial.GetTaxDetails(dt.AddDays(1)).OrderBy(x => x.TaxDetailID).Skip(taxDetailsBefore).ToList();
 
             //Validate our data
             if (bsLinesBank[0].Credit != 750.00)
@@ -206,8 +207,7 @@ namespace Mellelix.Tests.Financials_Tests
             if (glJournalRecsExchange[0].Debit != 250.00)
                 Assert.Fail(String.Format("Foreign Bank Journal Adjustment: {0}  Expected 250.00", glJournalRecsExchange[0].Debit));
 
-            // Every tax detail dated up to tomorrow is counted, so any earlier tax detail in the
-            // database makes this check fail, not only one from this posting.
+            // Only the tax details added by this posting are counted; earlier ones are skipped.
             if (tds.Count != 1)
                 Assert.Fail(String.Format("TaxDetail table Count: {0}  Expected 1", tds.Count));
             // The total is the base amount of 1000, and the tax is 0 because the line uses the
@@ -219,6 +219,18 @@ namespace Mellelix.Tests.Financials_Tests
 
             //Done.
             Assert.IsTrue(true);
+        }
+
+        /// <summary>
+        /// The same credit line saved a second time against the same database, whose account and
+        /// currency are then reused
+        /// </summary>
+        [TestMethod()]
+        [TestCategory("Cashbook")]
+        public void ForeignToBaseCurrencySaveStatementLineCredit_SecondRun_Valid()
+        {
+            ForeignToBaseCurrencySaveStatementLineCredit_Valid();
+            ForeignToBaseCurrencySaveStatementLineCredit_Valid();
         }
 
     #endregion

@@ -244,13 +244,13 @@ namespace Mellelix.Tests.Financials_Tests
 			var GSTExclusive = glAccounts.SingleOrDefault(x => x.AccountCode == "1050");
 
 			viewmodel.AddNewLineCommand.Execute(true);
-			viewmodel.SelectedStatementLine = viewmodel.StatementLinesSource[0];
+			viewmodel.SelectedStatementLine = viewmodel.StatementLinesSource.Last();
 			viewmodel.SelectedStatementLine.Debit = 1500;
 			viewmodel.SelectedStatementLine.IsReconciled = true;
 			viewmodel.SelectedStatementLine.TransactionGLAccount = GSTExclusive;
 			// The closing balance is worked out from the account's opening reconciliation balance
 			// before close off, so the close off sees the reconciled 1500 debit.
-			viewmodel.CalculateStatementClosingBalanceAsync(viewmodel.SelectedBankAccount.BankAccount.OpeningBankRecBal);
+			viewmodel.CalculateStatementClosingBalanceAsync(viewmodel.SelectedBankAccount.BankAccount.OpeningBankRecBal).Wait();
 			viewmodel.CloseOffCommand.Execute(true);
 
 			// No CloseOffDate is set here, so the close off is expected not to go through and the
@@ -284,7 +284,7 @@ namespace Mellelix.Tests.Financials_Tests
 			viewmodel.CloseOffDate = DateTime.Now;
 
 			viewmodel.AddNewLineCommand.Execute(true);
-			viewmodel.SelectedStatementLine = viewmodel.StatementLinesSource[0];
+			viewmodel.SelectedStatementLine = viewmodel.StatementLinesSource.Last();
 			viewmodel.SelectedStatementLine.Debit = 1500;
 			viewmodel.SelectedStatementLine.IsReconciled = true;
 			viewmodel.SelectedStatementLine.TransactionGLAccount = GSTExclusive;

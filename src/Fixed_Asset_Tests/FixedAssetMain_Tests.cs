@@ -261,11 +261,11 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
       fixedAssetVM.CurrentClientHelper.ClientFixedAsset.ProcessDepreciation(fixedAssetVM.CurrentApplicationSettingContext.System_FinancialYear.AddMonths(2).LastOfMonth());
 
       var savedFixedAsset = fixedAssetVM.CurrentClientHelper.ClientFixedAsset.GetFixedAssetByAssetCode(fixedAssetVM.CurrentAsset.AssetCode);
-      var calculatedBookValue = fixedAssetVM.CurrentClientHelper.ClientFixedAsset.CalculateBookValue(savedFixedAsset.AssetID, savedFixedAsset.AssetDepreciations[0].Depreciation.LookupID);
       if (savedFixedAsset == null)
       {
         Assert.Fail("Initial Asset was not saved or was not returned from database.");
       }
+      var calculatedBookValue = fixedAssetVM.CurrentClientHelper.ClientFixedAsset.CalculateBookValue(savedFixedAsset.AssetID, savedFixedAsset.AssetDepreciations[0].Depreciation.LookupID);
 
       if (calculatedBookValue.CurrentBookValue != 67.51)
       {
@@ -426,7 +426,7 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
         Assert.AreEqual(1000, calculatedBookValue.CurrentBookValue, "Asset book value is not $1000");
       }
 
-      if (savedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
+      if (updatedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
       {
         Assert.AreEqual(calculatedBookValue.CurrentBookValue, updatedFixedAsset.AssetDepreciations[0].CurrentBookValue);
       }
@@ -457,7 +457,7 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
         Assert.AreEqual(40, calculatedBookValue.CurrentBookValue, "Asset book value is not $40");
       }
 
-      if (savedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
+      if (updatedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
       {
         Assert.AreEqual(calculatedBookValue.CurrentBookValue, updatedFixedAsset.AssetDepreciations[0].CurrentBookValue);
       }
@@ -489,7 +489,7 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
         Assert.AreEqual(50, calculatedBookValue.CurrentBookValue);
       }
 
-      if (savedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
+      if (updatedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
       {
         Assert.AreEqual(calculatedBookValue.CurrentBookValue, updatedFixedAsset.AssetDepreciations[0].CurrentBookValue);
       }
@@ -545,7 +545,7 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
         Assert.AreEqual(900, calculatedBookValue.GainOnSale, "Gain on Sale");
       }
 
-      if (savedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
+      if (updatedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
       {
         Assert.AreEqual(calculatedBookValue.CurrentBookValue, updatedFixedAsset.AssetDepreciations[0].CurrentBookValue);
       }
@@ -597,7 +597,7 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
         Assert.AreEqual(900, calculatedBookValue.GainOnSale, "Gain on Sale");
       }
 
-      if (savedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
+      if (updatedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
       {
         Assert.AreEqual(calculatedBookValue.CurrentBookValue, updatedFixedAsset.AssetDepreciations[0].CurrentBookValue);
       }
@@ -646,7 +646,7 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
         Assert.AreEqual(70, calculatedBookValue.LossOnSale, "Loss on Sale");
       }
 
-      if (savedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
+      if (updatedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
       {
         Assert.AreEqual(calculatedBookValue.CurrentBookValue, updatedFixedAsset.AssetDepreciations[0].CurrentBookValue);
       }
@@ -695,7 +695,7 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
         Assert.AreEqual(70, calculatedBookValue.LossOnSale, "Loss on Sale");
       }
 
-      if (savedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
+      if (updatedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
       {
         Assert.AreEqual(calculatedBookValue.CurrentBookValue, updatedFixedAsset.AssetDepreciations[0].CurrentBookValue);
       }
@@ -788,12 +788,14 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
         Assert.AreEqual(0, calculatedBookValue.GainOnSale, "There was a gain when there should have been a loss.");
       }
 
-      if (calculatedBookValue.LossOnSale == 9000.04)
+      if (calculatedBookValue.LossOnSale != 9000.04)
       {
-        if ((calculatedBookValue.CurrentBookValue != 0) && (savedFixedAsset.AssetDepreciations[0].CurrentBookValue != 0) && (savedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue))
-        {
-          Assert.AreEqual(calculatedBookValue.CurrentBookValue, updatedFixedAsset.AssetDepreciations[0].CurrentBookValue);
-        }
+        Assert.AreEqual(9000.04, calculatedBookValue.LossOnSale, "Loss on Sale");
+      }
+
+      if (updatedFixedAsset.AssetDepreciations[0].CurrentBookValue != calculatedBookValue.CurrentBookValue)
+      {
+        Assert.AreEqual(calculatedBookValue.CurrentBookValue, updatedFixedAsset.AssetDepreciations[0].CurrentBookValue);
       }
     }
     #endregion

@@ -273,7 +273,7 @@ namespace Mellelix.Tests.Products_Tests
             // repeats the setup shared by these tests.
             var trans = MainVM.CurrentClientHelper.ClientProducts.GetProductSavedTransactions(true, false, pl1.ProductLocationID, true);
 
-            Assert.IsNotNull(trans, "Manual Sale transaction not saved");
+            Assert.AreNotEqual(0, trans.Count, "Manual Sale transaction not saved");
         }
 
         [TestMethod]
@@ -305,7 +305,7 @@ namespace Mellelix.Tests.Products_Tests
             var tran = trans[0];
             var translines = MainVM.CurrentClientHelper.ClientProducts.GetProductTransactionLinesByTransactionID(tran.ProductTransactionID);
 
-            Assert.IsNotNull(translines, "Manual Sale transaction lines not saved");
+            Assert.AreNotEqual(0, translines.Count, "Manual Sale transaction lines not saved");
         }
 
         [TestMethod]

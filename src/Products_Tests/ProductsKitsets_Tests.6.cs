@@ -99,7 +99,7 @@ namespace Mellelix.Tests.Products_Tests
             // relies on the sale being the first transaction the query returns for that location.
             var listTransactionLine = TestBase.MainVM.CurrentClientHelper.ClientProducts.GetProductTransactionLinesByTransactionID(postedTransaction.ProductTransactionID);
 
-            Assert.IsNotNull(listTransactionLine, "Manual Sale transaction lines not saved");
+            Assert.AreNotEqual(0, listTransactionLine.Count, "Manual Sale transaction lines not saved");
         }
         #endregion
 

@@ -464,6 +464,7 @@ namespace Mellelix.Tests.Products_Tests
             }
             catch { }
 
+            Assert.AreNotEqual(0, productCount_Before, "The first FAN001 was not stored.");
             // Equal counts mean the second "FAN001" was not stored.
             Assert.AreEqual(productCount_Before, productCount_After);
         }

@@ -49,7 +49,7 @@ namespace Mellelix.Tests.Products_Tests
             var transactionList = TestBase.MainVM.CurrentClientHelper.ClientProducts.GetProductSavedTransactions(true, false, productLocation.ProductLocationID, true);
 
             //Assert
-            Assert.IsNotNull(transactionList, "Manual Sale transaction not saved");
+            Assert.AreNotEqual(0, transactionList.Count, "Manual Sale transaction not saved");
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Mellelix.Tests.Products_Tests
             var transactionLines = TestBase.MainVM.CurrentClientHelper.ClientProducts.GetProductTransactionLinesByTransactionID(transaction.ProductTransactionID);
 
             //Assert
-            Assert.IsNotNull(transactionLines, "Manual Sale transaction lines not saved");
+            Assert.AreNotEqual(0, transactionLines.Count, "Manual Sale transaction lines not saved");
         }
 
         /// <summary>
@@ -470,7 +470,7 @@ namespace Mellelix.Tests.Products_Tests
             var transactionList = TestBase.MainVM.CurrentClientHelper.ClientProducts.GetProductPostedTransactions(true, false, productLocation.ProductLocationID, true);
 
             //Assert
-            Assert.IsNotNull(transactionList, "Manual Sale transaction not saved");
+            Assert.AreNotEqual(0, transactionList.Count, "Manual Sale transaction not saved");
         }
 
         /// <summary>
@@ -500,7 +500,7 @@ namespace Mellelix.Tests.Products_Tests
             var transactionLines = TestBase.MainVM.CurrentClientHelper.ClientProducts.GetProductTransactionLinesByTransactionID(transaction.ProductTransactionID);
 
             //Assert
-            Assert.IsNotNull(transactionLines, "Manual Sale transaction lines not saved");
+            Assert.AreNotEqual(0, transactionLines.Count, "Manual Sale transaction lines not saved");
         }
 
         /// <summary>

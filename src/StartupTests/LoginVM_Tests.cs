@@ -37,9 +37,7 @@ namespace Mellelix.Tests.StartupTests
             Assert.AreEqual(false, vm.LoginUserCommand.CanExecute(null));
         }
 
-        /// <summary>
-        /// Carries no [TestMethod] attribute, so the test runner never executes it.
-        /// </summary>
+        [TestMethod]
         public void ValidLogin_Test()
         {
             LoginViewModel vm = new LoginViewModel();
