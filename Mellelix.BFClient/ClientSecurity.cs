@@ -22,8 +22,7 @@ namespace Mellelix.BFClient
             DOUser user = helper.Store.Query<DOUser>(x => x.Username == username.Trim() && x.Password == (password ?? string.Empty)).SingleOrDefault();
             if (user == null)
                 return null;
-            DOStaffMember staff = helper.Store.Find<DOStaffMember>(user.StaffMemberID);
-            return new UserSession { User = user, StaffMember = staff, HasModuleFinancials = user.HasModuleFinancials };
+            return new UserSession { User = user, StaffMember = helper.Store.Find<DOStaffMember>(user.StaffMemberID), HasModuleFinancials = user.HasModuleFinancials };
         }
 
         public DOContactDetail GetContactDetail(int contactDetailID)
