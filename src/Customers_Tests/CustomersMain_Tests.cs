@@ -407,17 +407,15 @@ namespace Mellelix.Tests.Customers_Tests
             // asserts below expect it in the second customer's list and gone from the first.
             _customerViewModel.CurrentClientHelper.ClientCustomers.SwapCustomerPendingInvoice(savedCustomerInvoice.InvoiceID, newCustomer.CustomerID);
 
-            // Despite the names, oldList holds the receiving customer's invoices and newList the
-            // original owner's, so the invoice must be found in oldList and absent from newList.
-            var oldList = _customerViewModel.CurrentClientHelper.ClientCustomers.GetCustomerInvoicesByCustomerID(newCustomer.CustomerID);
-            var oldListInvoice = oldList.SingleOrDefault(x => x.InvoiceID.Equals(savedCustomerInvoice.InvoiceID));
-            var newList = _customerViewModel.CurrentClientHelper.ClientCustomers.GetCustomerInvoicesByCustomerID(_customerViewModel.CurrentCustomer.CustomerID);
-            var newListInvoice = newList.SingleOrDefault(x => x.InvoiceID.Equals(savedCustomerInvoice.InvoiceID));
+            var receiverInvoices = _customerViewModel.CurrentClientHelper.ClientCustomers.GetCustomerInvoicesByCustomerID(newCustomer.CustomerID);
+            var receiverInvoice = receiverInvoices.SingleOrDefault(x => x.InvoiceID.Equals(savedCustomerInvoice.InvoiceID));
+            var ownerInvoices = _customerViewModel.CurrentClientHelper.ClientCustomers.GetCustomerInvoicesByCustomerID(_customerViewModel.CurrentCustomer.CustomerID);
+            var ownerInvoice = ownerInvoices.SingleOrDefault(x => x.InvoiceID.Equals(savedCustomerInvoice.InvoiceID));
             string message = string.Format("Customer Invoice # {0} could not be swapped from Customer with ID of: '{1}' to Customer with ID of: {2})", savedCustomerInvoice.InvoiceNumber,
                 _customerViewModel.CurrentCustomer.CustomerID,
                 newCustomer.CustomerID);
-            Assert.IsNull(newListInvoice, message);
-            Assert.IsNotNull(oldListInvoice, message);
+            Assert.IsNull(ownerInvoice, message);
+            Assert.IsNotNull(receiverInvoice, message);
         }
         #endregion
     }
