@@ -277,7 +277,7 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
       fixedAssetVM = new AddEditFixedAssetViewModel();
       fixedAssetVM.CurrentAsset = savedFixedAsset;
       fixedAssetVM.CurrentViewMode = ViewMode.ViewOnlyMode;
-      AssetDepreciationViewModel assetDepreciation = fixedAssetVM.DepreciationVMs.First() as AssetDepreciationViewModel;
+      AssetDepreciationViewModel assetDepreciation = fixedAssetVM.DepreciationVMs.First();
       assetDepreciation.CurrentDepreciation.DepreciationType = Mellelix.CommonUtilities.DepreciationType.DV;
 
       // Answers Yes to the confirmation prompt raised on save when the depreciation type changes.

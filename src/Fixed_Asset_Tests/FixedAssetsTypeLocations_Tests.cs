@@ -50,9 +50,9 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
 			// MoveCurrentTo must run before Execute.
 			testUIVservice.ShowDialogResultResponders.Enqueue(() =>
 			{
-				(vm.AssetTypeLocations.CurrentItem as Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc).ExpenseDepGLID = expense;
-				(vm.AssetTypeLocations.CurrentItem as Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc).AccumDepGLID = accum;
-				(vm.AssetTypeLocations.CurrentItem as Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc).AssetGLID = asset;
+				vm.AssetTypeLocations.CurrentItem.ExpenseDepGLID = expense;
+				vm.AssetTypeLocations.CurrentItem.AccumDepGLID = accum;
+				vm.AssetTypeLocations.CurrentItem.AssetGLID = asset;
 
 				return true;
 			});
