@@ -59,8 +59,8 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
 
 			vm.EditFixedAssetTypeLocCommand.Execute(true);
 
-			List<Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc> types = vm.CurrentClientHelper.ClientFixedAsset.GetFixedAssetTypeLocations(vm.SelectedAssetType.FixedAssetTypeID);
-			Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc item = types.FirstOrDefault(x => x.FixedAssetLocationID == locVM.SelectedAssetLocation.FixedAssetLocationID);
+			List<Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc> typeLocations = vm.CurrentClientHelper.ClientFixedAsset.GetFixedAssetTypeLocations(vm.SelectedAssetType.FixedAssetTypeID);
+			Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc item = typeLocations.FirstOrDefault(x => x.FixedAssetLocationID == locVM.SelectedAssetLocation.FixedAssetLocationID);
 
 			// Only the expense code is checked; accum and asset are written but not asserted.
 			Assert.AreEqual(expense, item.ExpenseDepGLID);

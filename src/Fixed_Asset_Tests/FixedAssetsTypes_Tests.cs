@@ -92,15 +92,15 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
 
 			vm.AddFixedAssetTypeCommand.Execute(null);
 
-			int deletingLocationID = vm.SelectedAssetType.FixedAssetTypeID;
+			int deletingTypeID = vm.SelectedAssetType.FixedAssetTypeID;
 
 			testMessageBoxService.ShowYesNoResponders.Enqueue(() => CustomDialogResults.Yes);
 
 			vm.PurgeFixedAssetTypeCommand.Execute(null);
 
-			Mellelix.DataObjects.FixedAsset.DOFixedAssetType location = vm.CurrentClientHelper.ClientFixedAsset.GetFixedAssetTypeByID(deletingLocationID);
+			Mellelix.DataObjects.FixedAsset.DOFixedAssetType type = vm.CurrentClientHelper.ClientFixedAsset.GetFixedAssetTypeByID(deletingTypeID);
 			// A null from the by-ID lookup means the type is gone.
-			Assert.IsNull(location, "Asset Type not deleted successfully.");
+			Assert.IsNull(type, "Asset Type not deleted successfully.");
 		}
 
 
