@@ -50,17 +50,17 @@ namespace Mellelix.Tests.Fixed_Asset_Tests
 			// MoveCurrentTo must run before Execute.
 			testUIVservice.ShowDialogResultResponders.Enqueue(() =>
 			{
-				(vm.AssetTypeLocations.CurrentItem as Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc).ExpenseDepGLID = expense;
-				(vm.AssetTypeLocations.CurrentItem as Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc).AccumDepGLID = accum;
-				(vm.AssetTypeLocations.CurrentItem as Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc).AssetGLID = asset;
+				vm.AssetTypeLocations.CurrentItem.ExpenseDepGLID = expense;
+				vm.AssetTypeLocations.CurrentItem.AccumDepGLID = accum;
+				vm.AssetTypeLocations.CurrentItem.AssetGLID = asset;
 
 				return true;
 			});
 
 			vm.EditFixedAssetTypeLocCommand.Execute(true);
 
-			List<Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc> types = vm.CurrentClientHelper.ClientFixedAsset.GetFixedAssetTypeLocations(vm.SelectedAssetType.FixedAssetTypeID);
-			Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc item = types.FirstOrDefault(x => x.FixedAssetLocationID == locVM.SelectedAssetLocation.FixedAssetLocationID);
+			List<Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc> typeLocations = vm.CurrentClientHelper.ClientFixedAsset.GetFixedAssetTypeLocations(vm.SelectedAssetType.FixedAssetTypeID);
+			Mellelix.DataObjects.FixedAsset.DOFixedAssetTypeLoc item = typeLocations.FirstOrDefault(x => x.FixedAssetLocationID == locVM.SelectedAssetLocation.FixedAssetLocationID);
 
 			// Only the expense code is checked; accum and asset are written but not asserted.
 			Assert.AreEqual(expense, item.ExpenseDepGLID);
