@@ -55,7 +55,7 @@ namespace Mellelix.Tests.Financials_Tests
                 ac.SelectedCurrency.RealisedGainLossAccountID = ac.SelectedCurrency.RealisedGainLossAccount.AccountID;
                 // 0.75 is the stored manual rate. The posting assertions expect 1000 base to
                 // become 750 foreign at this rate.
-                ac.ExchangeRate = (double)0.7500;
+                ac.ExchangeRate = 0.7500;
                 ac.IsManualRate = true;
                 ac.CurrencyRate = ac.CurrentClientHelper.ClientFinancial.CreateCurrencyRate(ac.SelectedCurrency, DateTime.Now, ac.ExchangeRate);
                 Thread.Sleep(1000);
@@ -106,7 +106,7 @@ namespace Mellelix.Tests.Financials_Tests
             foreignAccount = vm.BankAccounts.Last(x => x.AccountCode == "9173");
             vm.SelectedStatementLine.Code = "9173";
             vm.SelectedStatementLine.Payee = "Unit Test Foreign Exchange";
-            vm.SelectedStatementLine.Debit = (double)1000.00;
+            vm.SelectedStatementLine.Debit = 1000.00;
             vm.SelectedStatementLine.Description = "UnitTest";
             vm.SelectedStatementLine.TransactionGLAccount = foreignAccount;
             vm.SelectedStatementLine.TransactionGLAccountID = foreignAccount.AccountID;
@@ -116,7 +116,7 @@ namespace Mellelix.Tests.Financials_Tests
             vm.SelectedStatementLine.IsReconciled = false;
             vm.SelectedStatementLine.IsPosted = false;
             // The user rate is entered as the reciprocal of the stored rate: 1 / 0.75 = 1.3333.
-            vm.SelectedStatementLine.ExchangeRateUser = (double)1.3333;
+            vm.SelectedStatementLine.ExchangeRateUser = 1.3333;
 
             // The line must be saved before it is posted.
             vm.SaveStatementCommand.Execute(true);
@@ -158,9 +158,9 @@ namespace Mellelix.Tests.Financials_Tests
                 ac.SelectedCurrency = currency;
                 ac.SelectedCurrency.RealisedGainLossAccount = ac.CurrentClientHelper.ClientFinancial.GetGLAccountByCode(Account.AccountCode);
                 ac.SelectedCurrency.RealisedGainLossAccountID = ac.SelectedCurrency.RealisedGainLossAccount.AccountID;
-                ac.ExchangeRate = (double)0.7500;
+                ac.ExchangeRate = 0.7500;
                 ac.IsManualRate = true;
-                ac.CurrencyRate = ac.CurrentClientHelper.ClientFinancial.CreateCurrencyRate(ac.SelectedCurrency, DateTime.Now, (double)0.7500);
+                ac.CurrencyRate = ac.CurrentClientHelper.ClientFinancial.CreateCurrencyRate(ac.SelectedCurrency, DateTime.Now, 0.7500);
                 Thread.Sleep(1000);
                 ac.OKCommand.Execute(true);
                 ac.RaiseCloseRequest(false);
@@ -201,7 +201,7 @@ namespace Mellelix.Tests.Financials_Tests
             var foreignAccount = vm.BankAccounts.Last(x => x.AccountCode == "9173");
             vm.SelectedStatementLine.Code = "9173";
             vm.SelectedStatementLine.Payee = "Unit Test Foreign Exchange";
-            vm.SelectedStatementLine.Credit = (double)1000.00;
+            vm.SelectedStatementLine.Credit = 1000.00;
             vm.SelectedStatementLine.Description = "UnitTest";
             vm.SelectedStatementLine.TransactionGLAccount = foreignAccount;
             vm.SelectedStatementLine.TransactionGLAccountID = foreignAccount.AccountID;
@@ -211,7 +211,7 @@ namespace Mellelix.Tests.Financials_Tests
             vm.SelectedStatementLine.IsReconciled = false;
             vm.SelectedStatementLine.IsPosted = false;
             // The same reciprocal is given here to six places: 1 / 0.75 ≈ 1.333333.
-            vm.SelectedStatementLine.ExchangeRateUser = (double)1.333333;
+            vm.SelectedStatementLine.ExchangeRateUser = 1.333333;
             int taxDetailsBefore = vm.CurrentClientHelper.ClientFinancial.GetTaxDetails(testDate.AddDays(1)).Count;
 
             vm.SaveStatementCommand.Execute(true);

@@ -69,7 +69,7 @@ namespace Mellelix.Tests.Financials_Tests
             // edVM and presses OK before CloseOffCommand carries on.
             testUIVservice.ShowDialogResultResponders.Enqueue(new Func<bool>(() =>
             {
-                var enterDateViewModel = (EnterDateViewModel)viewModel.edVM;
+                var enterDateViewModel = viewModel.edVM;
                 enterDateViewModel.Value.DataValue = closeOffDate;
                 enterDateViewModel.OKCommand.Execute(true);
                 return true;

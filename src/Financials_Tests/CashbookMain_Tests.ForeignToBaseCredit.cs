@@ -184,7 +184,7 @@ namespace Mellelix.Tests.Financials_Tests
                 Assert.Fail(String.Format("Bank Statement Line 1 Credit: {0}  Expected 750.00", bsLinesBank[0].Credit));
             // The stored rate is rounded to two places before comparing, so a rate kept with extra
             // precision or float noise still matches the 0.75 that was entered.
-            if (Math.Round((double)bsLinesBank[0].EnteredExchangeRate, 2)!= 0.75)
+            if (Math.Round(bsLinesBank[0].EnteredExchangeRate, 2)!= 0.75)
                 Assert.Fail(String.Format("Bank Statement Line 2 ExchangeRate: {0}  Expected 0.75", bsLinesBank[0].ExchangeRate));
 
             // The transaction account is posted in base currency: the 750.00 foreign credit

@@ -63,10 +63,10 @@ namespace Mellelix.Tests.Financials_Tests
             // The save is expected to produce three child lines under the parent.
             if ((statement[0]).Children.Count != 3) Assert.Fail(string.Format("Bank Statement Child Count: {0}  Expected 3", (statement[0]).Children.Count));
             // The children must sum to the parent: 575 + 425.01 + (-0.01) = 1000.00.
-            if (((DOFinBankStatementTran)(statement[0]).Children[0]).Credit != 575) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected 575.00", ((DOFinBankStatementTran)(statement[0]).Children[0]).Credit));
-            if (((DOFinBankStatementTran)(statement[0]).Children[1]).Credit != 425.01) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected 425.01", ((DOFinBankStatementTran)(statement[0]).Children[1]).Credit));
+            if ((statement[0]).Children[0].Credit != 575) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected 575.00", (statement[0]).Children[0].Credit));
+            if ((statement[0]).Children[1].Credit != 425.01) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected 425.01", (statement[0]).Children[1].Credit));
             // A negative one-cent child absorbs the rounding difference.
-            if (((DOFinBankStatementTran)(statement[0]).Children[2]).Credit != -0.01) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected -0.01", ((DOFinBankStatementTran)(statement[0]).Children[2]).Credit));
+            if ((statement[0]).Children[2].Credit != -0.01) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected -0.01", (statement[0]).Children[2].Credit));
 
             Assert.IsTrue(true);
         }
@@ -147,9 +147,9 @@ namespace Mellelix.Tests.Financials_Tests
             if ((statement[0]).Children.Count != 3) Assert.Fail(string.Format("Bank Statement Child Count: {0}  Expected 3", (statement[0]).Children.Count));
             // Debit children follow the same split as the credit case: 575 + 425.01 - 0.01 =
             // 1000.00.
-            if (((DOFinBankStatementTran)(statement[0]).Children[0]).Debit != 575) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected 575.00", ((DOFinBankStatementTran)(statement[0]).Children[0]).Debit));
-            if (((DOFinBankStatementTran)(statement[0]).Children[1]).Debit != 425.01) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected 425.01", ((DOFinBankStatementTran)(statement[0]).Children[1]).Debit));
-            if (((DOFinBankStatementTran)(statement[0]).Children[2]).Debit != -0.01) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected -0.01", ((DOFinBankStatementTran)(statement[0]).Children[2]).Debit));
+            if ((statement[0]).Children[0].Debit != 575) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected 575.00", (statement[0]).Children[0].Debit));
+            if ((statement[0]).Children[1].Debit != 425.01) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected 425.01", (statement[0]).Children[1].Debit));
+            if ((statement[0]).Children[2].Debit != -0.01) Assert.Fail(string.Format("Bank Statement Line: {0}  Expected -0.01", (statement[0]).Children[2].Debit));
 
             Assert.IsTrue(true);
         }
