@@ -125,7 +125,7 @@ namespace Mellelix.Tests.Financials_Tests
             vm.SelectedStatementLine.TransactionGLAccount = GLAccount;
             vm.SelectedStatementLine.TransactionGLAccountID = GLAccount.AccountID;
             vm.SelectedStatementLine.TransactionDate = transDate;
-            vm.SelectedStatementLine.TaxMode = 0;
+            vm.SelectedStatementLine.TaxMode = TaxModeType.None;
             vm.SelectedStatementLine.IsReconciled = false;
             vm.SelectedStatementLine.IsPosted = false;
             // The user rate is foreign per base, 1 AUD of base buys 0.83333 foreign, so the 1000

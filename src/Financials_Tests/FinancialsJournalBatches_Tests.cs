@@ -63,9 +63,7 @@ namespace Mellelix.Tests.Financials_Tests
             var noOfJournalsToAdd = 5;
             if (viewModel.NewJournalCommand.CanExecute(true))
             {
-                // The loop runs a fixed 5 times, which must match noOfJournalsToAdd used in the
-                // count check below.
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < noOfJournalsToAdd; i++)
                 {
                     viewModel.NewJournalCommand.Execute(true);
                 }
