@@ -45,14 +45,14 @@ namespace Mellelix.Tests.Financials_Tests
             //Setup Foreign currency if Required
             AddEditCurrencyViewModel cvm = new AddEditCurrencyViewModel();
             cvm.IsTestMode = true;
-            var dom = vm.CurrentClientHelper.ClientFinancial.GetCurrencies(true).SingleOrDefault(x => x.ShortCode == "AUD");
+            var audCurrency = vm.CurrentClientHelper.ClientFinancial.GetCurrencies(true).SingleOrDefault(x => x.ShortCode == "AUD");
 
-            if (dom == null)
+            if (audCurrency == null)
             {
                 // The currency comes from the view model's own list so that the OK command saves
                 // the selected entry.
-                dom = cvm.Currencies.FirstOrDefault(x => x.ShortCode == "AUD");
-                cvm.SelectedCurrency = dom;
+                audCurrency = cvm.Currencies.FirstOrDefault(x => x.ShortCode == "AUD");
+                cvm.SelectedCurrency = audCurrency;
                 // The realised gain/loss account must be set before saving, and 1960 exists by now
                 // because it is created above if missing.
                 cvm.SelectedCurrency.RealisedGainLossAccount = cvm.CurrentClientHelper.ClientFinancial.GetGLAccountByCode(newGLAccount.AccountCode);
@@ -81,8 +81,8 @@ namespace Mellelix.Tests.Financials_Tests
                 newGLAccountAud = vm.CurrentClientHelper.ClientFinancial.CreateGLAccount();
                 newGLAccountAud.AccountCode = "9173";
                 newGLAccountAud.Name = "Aussie Bank";
-                newGLAccountAud.Currency = dom;
-                newGLAccountAud.CurrencyID = dom.CurrencyID;
+                newGLAccountAud.Currency = audCurrency;
+                newGLAccountAud.CurrencyID = audCurrency.CurrencyID;
                 newGLAccountAud.Version = 0;
                 newGLAccountAud.SortNumber = 128;
 

@@ -125,7 +125,7 @@ namespace Mellelix.Tests.Financials_Tests
             // account created above. LastOrDefault picks the latest one if the code appears more
             // than once.
             DOFinAccountGL cbBankAcct = bankRecVM.BankAccounts.LastOrDefault(x => x.AccountCode == "9173");
-            DOFinAccountGL GLPaymentRouteAcct = glAccts.SingleOrDefault(x => x.AccountCode == "1050"); //Sales
+            DOFinAccountGL GLSalesAcct = glAccts.SingleOrDefault(x => x.AccountCode == "1050"); //Sales
 
             bankRecVM.SelectedBankAccount = cbBankAcct;
             bankRecVM.AddNewLineCommand.Execute(true);
@@ -137,8 +137,8 @@ namespace Mellelix.Tests.Financials_Tests
             bankRecVM.SelectedStatementLine.Credit = 1000.00;
             bankRecVM.SelectedStatementLine.Description = "UnitTest";
             bankRecVM.SelectedStatementLine.Code = "1050";
-            bankRecVM.SelectedStatementLine.TransactionGLAccount = GLPaymentRouteAcct;
-            bankRecVM.SelectedStatementLine.TransactionGLAccountID = GLPaymentRouteAcct.AccountID;
+            bankRecVM.SelectedStatementLine.TransactionGLAccount = GLSalesAcct;
+            bankRecVM.SelectedStatementLine.TransactionGLAccountID = GLSalesAcct.AccountID;
             bankRecVM.SelectedStatementLine.TransactionDate = dt;
             bankRecVM.SelectedStatementLine.TaxMode = TaxModeType.TaxExclusive;
             bankRecVM.SelectedStatementLine.IsReconciled = false;
@@ -157,8 +157,8 @@ namespace Mellelix.Tests.Financials_Tests
                 bankRecVM.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(bankRecVM.SelectedBankAccount.AccountID, dt.AddDays(-1), dt.AddDays(1), true);
 
             //Get Sales Journal (xx journals)
-            List<DOFinJournal> authJournal =
-                bankRecVM.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(GLPaymentRouteAcct.AccountID, dt.AddDays(-1), dt.AddDays(1), true);
+            List<DOFinJournal> salesJournal =
+                bankRecVM.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(GLSalesAcct.AccountID, dt.AddDays(-1), dt.AddDays(1), true);
 
             //Get Foreign Bank Adjust Account
             DOFinAccountGL glAdjust =
@@ -195,9 +195,9 @@ namespace Mellelix.Tests.Financials_Tests
             }
             // The sales side is booked in the base currency: 1000 × 1.200005 = 1200.005, and the
             // check expects 1200.00, so the posted amount is rounded to two decimals.
-            if (authJournal[0].Credit != 1200.00)
+            if (salesJournal[0].Credit != 1200.00)
             {
-                Assert.Fail("Sales Account Journal: {0}  Expected 1200.00", authJournal[0].Credit);
+                Assert.Fail("Sales Account Journal: {0}  Expected 1200.00", salesJournal[0].Credit);
             }
             // This is checked before fxJournal[0] is read, so an absent adjustment fails with a
             // message instead of an index error.

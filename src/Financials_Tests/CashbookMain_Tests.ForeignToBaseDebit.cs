@@ -133,7 +133,7 @@ namespace Mellelix.Tests.Financials_Tests
 
             // Posting date and journal search window share this value. The queries span one day
             // either side, so a posting made around midnight still falls inside the window.
-            DateTime featureStartDate = DateTime.Now;
+            DateTime transDate = DateTime.Now;
 
             // Set data
             List<DOFinTaxGroup> taxGroups = vmCbStatement.CurrentClientHelper.ClientFinancial.GetTaxGroups(false);
@@ -151,13 +151,13 @@ namespace Mellelix.Tests.Financials_Tests
             vmCbStatement.SelectedStatementLine.TransactionGLAccount = account1;
             vmCbStatement.SelectedStatementLine.TransactionGLAccountID = account1.AccountID;
             vmCbStatement.SelectedStatementLine.TaxGroupID = taxGroupExempt.TaxGroupID;
-            vmCbStatement.SelectedStatementLine.TransactionDate = featureStartDate;
+            vmCbStatement.SelectedStatementLine.TransactionDate = transDate;
             vmCbStatement.SelectedStatementLine.TaxMode = TaxModeType.Exempt;
             vmCbStatement.SelectedStatementLine.IsReconciled = false;
             vmCbStatement.SelectedStatementLine.IsPosted = false;
 
             // Post Transaction
-            int taxDetailsBefore = vmCbStatement.CurrentClientHelper.ClientFinancial.GetTaxDetails(featureStartDate.AddDays(1)).Count;
+            int taxDetailsBefore = vmCbStatement.CurrentClientHelper.ClientFinancial.GetTaxDetails(transDate.AddDays(1)).Count;
             vmCbStatement.PostStatementCommand.Execute(true);
 
 
@@ -168,17 +168,17 @@ namespace Mellelix.Tests.Financials_Tests
             List<DOFinBankStatementTran> statementListForeign = vmCbStatement.CurrentClientHelper.ClientFinancial.GetBankStatementCurrent(account1);
 
             List<DOFinJournal> journalList = vmCbStatement.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(vmCbStatement.SelectedBankAccount.AccountID,
-                                                                        featureStartDate.AddDays(-1), featureStartDate.AddDays(1), true);
+                                                                        transDate.AddDays(-1), transDate.AddDays(1), true);
             List<DOFinJournal> journalListForeign = vmCbStatement.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(account1.AccountID,
-                                                                        featureStartDate.AddDays(-1), featureStartDate.AddDays(1), true);
+                                                                        transDate.AddDays(-1), transDate.AddDays(1), true);
             // The adjustment account belongs to the foreign bank account. Its credit is expected
             // at 1000 - 750 = 250, the difference between the converted amount and the entered
             // amount.
             DOFinAccountGL accountFCA = vmCbStatement.CurrentClientHelper.ClientFinancial.GetGLForeignCurrencyAdjustAccount(vmCbStatement.SelectedBankAccount.AccountID);
             List<DOFinJournal> journalList2 = vmCbStatement.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(accountFCA.AccountID,
-                                                                        featureStartDate.AddDays(-1), featureStartDate.AddDays(1), true);
+                                                                        transDate.AddDays(-1), transDate.AddDays(1), true);
             List<DOFinTaxDetail> taxDetailList = vmCbStatement.
-                CurrentClientHelper.ClientFinancial.GetTaxDetails(featureStartDate.AddDays(1)).OrderBy(x => x.TaxDetailID).Skip(taxDetailsBefore).ToList();
+                CurrentClientHelper.ClientFinancial.GetTaxDetails(transDate.AddDays(1)).OrderBy(x => x.TaxDetailID).Skip(taxDetailsBefore).ToList();
 
             // Bank Statement Line 1
             if (statementList[0].Debit != 750.00)

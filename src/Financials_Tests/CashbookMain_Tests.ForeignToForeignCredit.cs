@@ -167,13 +167,13 @@ namespace Mellelix.Tests.Financials_Tests
       // window.
       var transactions = ovm.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(ovm.SelectedBankAccount.AccountID, d1.AddDays(-1), d1.AddDays(1), true);
 
-      var usdFX = ovm.CurrentClientHelper.ClientFinancial.GetGLForeignCurrencyAdjustAccount(ovm.BankAccounts.FirstOrDefault(x => x.AccountCode == "9173").AccountID);
-      var financialJournalsAud = ovm.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(usdFX.AccountID, d1.AddDays(-1), d1.AddDays(1), true);
+      var audFX = ovm.CurrentClientHelper.ClientFinancial.GetGLForeignCurrencyAdjustAccount(ovm.BankAccounts.FirstOrDefault(x => x.AccountCode == "9173").AccountID);
+      var financialJournalsAud = ovm.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(audFX.AccountID, d1.AddDays(-1), d1.AddDays(1), true);
 
       var financialJournalsNotAud = ovm.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(accountCredit.AccountID, d1.AddDays(-1), d1.AddDays(1), true);
 
-      var gbpFX = ovm.CurrentClientHelper.ClientFinancial.GetGLForeignCurrencyAdjustAccount(ovm.BankAccounts.FirstOrDefault(x => x.AccountCode == "9174").AccountID);
-      var financialJournalsNotUSD = ovm.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(gbpFX.AccountID, d1.AddDays(-1), d1.AddDays(1), true);
+      var usdFX = ovm.CurrentClientHelper.ClientFinancial.GetGLForeignCurrencyAdjustAccount(ovm.BankAccounts.FirstOrDefault(x => x.AccountCode == "9174").AccountID);
+      var financialJournalsUsd = ovm.CurrentClientHelper.ClientFinancial.GetAccountTransactionsByDatePosted(usdFX.AccountID, d1.AddDays(-1), d1.AddDays(1), true);
 
       // The asserts read index 0 and assume this run's line comes first in each result. Leftover
       // data from earlier runs can break that.
@@ -211,9 +211,9 @@ namespace Mellelix.Tests.Financials_Tests
         Assert.Fail(string.Format("Foreign Bank Journal 2: {0}  Expected 102.00", financialJournalsNotAud[0].Credit));
       }
       // The USD adjustment is 102 − 102 × 0.79 = 102 × 0.21 = 21.42.
-      if (financialJournalsNotUSD[0].Credit != 21.42)
+      if (financialJournalsUsd[0].Credit != 21.42)
       {
-        Assert.Fail(string.Format("Foreign Bank Journal Adjustment: {0}  Expected 21.42", financialJournalsNotUSD[0].Credit));
+        Assert.Fail(string.Format("Foreign Bank Journal Adjustment: {0}  Expected 21.42", financialJournalsUsd[0].Credit));
       }
       if (transactions[1].Credit != 1.58)
       {

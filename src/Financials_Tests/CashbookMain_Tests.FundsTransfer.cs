@@ -201,10 +201,8 @@ namespace Mellelix.Tests.Financials_Tests {
             vm.SelectedStatementLine.Description = "UnitTest";
             var taxGroups = vm.CurrentClientHelper.ClientFinancial.GetTaxGroups(false);
             var exemptTaxGroup = taxGroups.FirstOrDefault(x => x.TaxGroup.Contains("Exempt"));
-            // The variable name says standard, but it holds the first group whose name contains
-            // "Zero".
-            var standardTaxGroup = taxGroups.FirstOrDefault(x => x.TaxGroup.Contains("Zero"));
-            vm.SelectedStatementLine.TaxGroupID = standardTaxGroup.TaxGroupID;
+            var zeroRatedTaxGroup = taxGroups.FirstOrDefault(x => x.TaxGroup.Contains("Zero"));
+            vm.SelectedStatementLine.TaxGroupID = zeroRatedTaxGroup.TaxGroupID;
             vm.SelectedStatementLine.TransactionGLAccountID = vm.BankAccounts[ 1 ].AccountID;
             vm.SelectedStatementLine.TransactionDate = dtFunds;
             vm.SelectedStatementLine.TaxMode = TaxModeType.TaxExclusive;
