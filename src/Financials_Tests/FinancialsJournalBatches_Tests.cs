@@ -257,27 +257,9 @@ namespace Mellelix.Tests.Financials_Tests
 
             // Offsets 2 and 3 are taken before any delete; deleting the first shifts the second
             // down, so both are captured as references up front.
-            var secondJournal = viewModel.CurrentJournalBatch.Journals[initialJournalsCount+2];
-            var thirdJournal = viewModel.CurrentJournalBatch.Journals[initialJournalsCount + 3];
+            var thirdJournal = viewModel.CurrentJournalBatch.Journals[initialJournalsCount+2];
+            var fourthJournal = viewModel.CurrentJournalBatch.Journals[initialJournalsCount + 3];
             // DeleteJournalCommand acts on SelectedJournal, so it must be set before each delete.
-            viewModel.SelectedJournal = secondJournal;
-
-            if (viewModel.DeleteJournalCommand.CanExecute(true))
-            {
-                viewModel.DeleteJournalCommand.Execute(true);
-            }
-            if (viewModel.CurrentJournalBatch.Journals.Contains(secondJournal))
-            {
-                Assert.Fail("Deleting third journal failed. Expected journal to be deleted");
-            }
-
-            if (viewModel.JournalsCollectionView.Contains(secondJournal))
-            {
-                Assert.Fail("JournalsCollectionView contains the deleted third journal");
-            }
-
-
-            ((TestMessageBoxService)InfValidatingViewModelBase._messageBoxService).ShowYesNoResponders.Enqueue(new Func<CustomDialogResults>(() => CustomDialogResults.Yes));
             viewModel.SelectedJournal = thirdJournal;
 
             if (viewModel.DeleteJournalCommand.CanExecute(true))
@@ -286,10 +268,28 @@ namespace Mellelix.Tests.Financials_Tests
             }
             if (viewModel.CurrentJournalBatch.Journals.Contains(thirdJournal))
             {
-                Assert.Fail("Deleting fourth journal failed. Expected journal to be deleted");
+                Assert.Fail("Deleting third journal failed. Expected journal to be deleted");
             }
 
             if (viewModel.JournalsCollectionView.Contains(thirdJournal))
+            {
+                Assert.Fail("JournalsCollectionView contains the deleted third journal");
+            }
+
+
+            ((TestMessageBoxService)InfValidatingViewModelBase._messageBoxService).ShowYesNoResponders.Enqueue(new Func<CustomDialogResults>(() => CustomDialogResults.Yes));
+            viewModel.SelectedJournal = fourthJournal;
+
+            if (viewModel.DeleteJournalCommand.CanExecute(true))
+            {
+                viewModel.DeleteJournalCommand.Execute(true);
+            }
+            if (viewModel.CurrentJournalBatch.Journals.Contains(fourthJournal))
+            {
+                Assert.Fail("Deleting fourth journal failed. Expected journal to be deleted");
+            }
+
+            if (viewModel.JournalsCollectionView.Contains(fourthJournal))
             {
                 Assert.Fail("JournalsCollectionView contains the deleted fourth journal");
             }

@@ -53,10 +53,10 @@ namespace Mellelix.Tests.Financials_Tests
             DOFinAccountBalance localAccountBalanceBefore = MainVM.CurrentClientHelper.ClientFinancial.GetAccountBalanceByYear(localAccount.AccountID, 0, DateTime.Now);
 
             //Fool with the currency rates now.
-            DOCurrency homeCurrencyofClient = MainVM.CurrentClientHelper.ClientFinancial.GetCurrencies(true).SingleOrDefault(x => x.ShortCode == "AUD");
+            DOCurrency audCurrency = MainVM.CurrentClientHelper.ClientFinancial.GetCurrencies(true).SingleOrDefault(x => x.ShortCode == "AUD");
             // The latest rate on or before now is edited in place, which changes the rate every
             // later revaluation in this run will see.
-            DOCurrencyRate currencyToEdit = MainVM.CurrentClientHelper.ClientFinancial.GetCurrencyRateLatestAvailable(homeCurrencyofClient.CurrencyID, DateTime.Now);
+            DOCurrencyRate currencyToEdit = MainVM.CurrentClientHelper.ClientFinancial.GetCurrencyRateLatestAvailable(audCurrency.CurrencyID, DateTime.Now);
             EditCurrencyRateViewModel editCurrencyRateViewModel = new EditCurrencyRateViewModel()
             {
                 CurrencyRate = currencyToEdit,
