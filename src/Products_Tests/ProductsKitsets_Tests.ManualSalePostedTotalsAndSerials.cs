@@ -25,18 +25,18 @@ namespace Mellelix.Tests.Products_Tests
             DOProductLocation auklocid = Helper_AddProductLocation(auckland);
             DOProductLocation chchlocid = Helper_AddProductLocation(christchurch);
 
-            string Policy = CreateKitsetSuper400();
+            string kitsetCode = CreateKitsetSuper400();
 
-            DOProduct PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(Policy);
+            DOProduct kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(kitsetCode);
 
-            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(Policy, auckland);
+            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(kitsetCode, auckland);
             // Stock must be received at Auckland before the sale so that the sale has quantity to
             // draw from.
             vm.ProcessCommand.Execute(true);
 
             DOProductInfo info = MainVM.CurrentClientHelper.ClientProducts.GetProductInfoByProductID(vm.CurrentTransaction.TransactionLines[0].ProductIDReference);
 
-            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(Policy, auckland);
+            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(kitsetCode, auckland);
             vm2.ProcessCommand.Execute(true);
 
             // Only postings at the Auckland location are fetched. The test reads the first one,
@@ -63,16 +63,16 @@ namespace Mellelix.Tests.Products_Tests
             DOProductLocation auklocid = Helper_AddProductLocation(auckland);
             DOProductLocation chchlocid = Helper_AddProductLocation(christchurch);
 
-            string Policy = CreateKitsetSuper400();
+            string kitsetCode = CreateKitsetSuper400();
 
-            DOProduct PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(Policy);
+            DOProduct kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(kitsetCode);
 
-            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(Policy, auckland);
+            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(kitsetCode, auckland);
             vm.ProcessCommand.Execute(true);
 
             DOProductInfo info = MainVM.CurrentClientHelper.ClientProducts.GetProductInfoByProductID(vm.CurrentTransaction.TransactionLines[0].ProductIDReference);
 
-            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(Policy, auckland);
+            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(kitsetCode, auckland);
             // The order number is read before processing so the comparison shows whether posting
             // changed it.
             var ordernum = vm2.CurrentTransaction.OrderNumber;
@@ -98,26 +98,26 @@ namespace Mellelix.Tests.Products_Tests
             DOProductLocation auklocid = Helper_AddProductLocation(auckland);
             DOProductLocation chchlocid = Helper_AddProductLocation(christchurch);
 
-            string Policy = CreateKitsetSuper400();
+            string kitsetCode = CreateKitsetSuper400();
 
-            DOProduct PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(Policy);
+            DOProduct kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(kitsetCode);
 
-            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(Policy, auckland, 10, 100);
+            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(kitsetCode, auckland, 10, 100);
             vm.ProcessCommand.Execute(true);
 
             DOProductInfo info = MainVM.CurrentClientHelper.ClientProducts.GetProductInfoByProductID(vm.CurrentTransaction.TransactionLines[0].ProductIDReference);
 
             // Five units are sold at 237.18 each. This stays below the 10 received, so stock is
             // never driven negative.
-            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(Policy, auckland, 5, 237.18);
+            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(kitsetCode, auckland, 5, 237.18);
             vm2.ProcessCommand.Execute(true);
 
             var postedtran = MainVM.CurrentClientHelper.ClientProducts.GetProductPostedTransactions(true, false, auklocid.ProductLocationID, true);
             var tran = postedtran.FirstOrDefault();
             var tranline = MainVM.CurrentClientHelper.ClientProducts.GetProductTransactionLinesByTransactionID(tran.ProductTransactionID);
-            var packet = tranline.FirstOrDefault();
+            var transactionLine = tranline.FirstOrDefault();
 
-            Assert.AreEqual(5, packet.Quantity);
+            Assert.AreEqual(5, transactionLine.Quantity);
 
         }
 
@@ -134,25 +134,25 @@ namespace Mellelix.Tests.Products_Tests
             DOProductLocation auklocid = Helper_AddProductLocation(auckland);
             DOProductLocation chchlocid = Helper_AddProductLocation(christchurch);
 
-            string Policy = CreateKitsetSuper400();
+            string kitsetCode = CreateKitsetSuper400();
 
-            DOProduct PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(Policy);
+            DOProduct kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(kitsetCode);
 
-            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(Policy, auckland, 10, 100);
+            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(kitsetCode, auckland, 10, 100);
             vm.ProcessCommand.Execute(true);
 
             DOProductInfo info = MainVM.CurrentClientHelper.ClientProducts.GetProductInfoByProductID(vm.CurrentTransaction.TransactionLines[0].ProductIDReference);
 
-            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(Policy, auckland, 5, 237.18);
+            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(kitsetCode, auckland, 5, 237.18);
             vm2.ProcessCommand.Execute(true);
 
             var postedtran = MainVM.CurrentClientHelper.ClientProducts.GetProductPostedTransactions(true, false, auklocid.ProductLocationID, true);
             var tran = postedtran.FirstOrDefault();
             var tranline = MainVM.CurrentClientHelper.ClientProducts.GetProductTransactionLinesByTransactionID(tran.ProductTransactionID);
-            var packet = tranline.FirstOrDefault();
+            var transactionLine = tranline.FirstOrDefault();
 
             // The expected total is 5 × 237.18 = 1185.90.
-            Assert.AreEqual(1185.90, packet.TransactionLineTotal);
+            Assert.AreEqual(1185.90, transactionLine.TransactionLineTotal);
 
         }
 
@@ -170,16 +170,16 @@ namespace Mellelix.Tests.Products_Tests
             DOProductLocation auklocid = Helper_AddProductLocation(auckland);
             DOProductLocation chchlocid = Helper_AddProductLocation(christchurch);
 
-            string Policy = CreateKitsetSuper400();
+            string kitsetCode = CreateKitsetSuper400();
 
-            DOProduct PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(Policy);
+            DOProduct kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(kitsetCode);
 
-            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(Policy, auckland, 1, 75);
+            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(kitsetCode, auckland, 1, 75);
             vm.ProcessCommand.Execute(true);
 
             DOProductInfo info = MainVM.CurrentClientHelper.ClientProducts.GetProductInfoByProductID(vm.CurrentTransaction.TransactionLines[0].ProductIDReference);
 
-            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(Policy, auckland, 1, 100);
+            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(kitsetCode, auckland, 1, 100);
             vm2.ProcessCommand.Execute(true);
 
             var postedtran = MainVM.CurrentClientHelper.ClientProducts.GetProductPostedTransactions(true,false,auklocid.ProductLocationID,true);
@@ -205,18 +205,18 @@ namespace Mellelix.Tests.Products_Tests
             DOProductLocation auklocid = Helper_AddProductLocation(auckland);
             DOProductLocation chchlocid = Helper_AddProductLocation(christchurch);
 
-            string Policy = CreateKitsetSuper400();
+            string kitsetCode = CreateKitsetSuper400();
 
-            DOProduct PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(Policy);
-            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(Policy, auckland,5,100);
+            DOProduct kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(kitsetCode);
+            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(kitsetCode, auckland,5,100);
             vm.ProcessCommand.Execute(true);
             // This snapshot is taken after the receipt but before the sale. The difference then
             // measures the sale alone.
-            DOProductInfo info = MainVM.CurrentClientHelper.ClientProducts.GetProductInfoByProductID(PolicyProduct.ProductID);
+            DOProductInfo info = MainVM.CurrentClientHelper.ClientProducts.GetProductInfoByProductID(kitsetProduct.ProductID);
 
-            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(Policy, auckland, 2,150);
+            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(kitsetCode, auckland, 2,150);
             vm2.ProcessCommand.Execute(true);
-            DOProductInfo info2 = MainVM.CurrentClientHelper.ClientProducts.GetProductInfoByProductID(PolicyProduct.ProductID);
+            DOProductInfo info2 = MainVM.CurrentClientHelper.ClientProducts.GetProductInfoByProductID(kitsetProduct.ProductID);
 
             // Receiving 5 and selling 2 should leave the overall stock 2 lower than the snapshot.
             Assert.AreEqual(info.InStockQuantity - 2 , info2.InStockQuantity);
@@ -237,18 +237,18 @@ namespace Mellelix.Tests.Products_Tests
             DOProductLocation auklocid = Helper_AddProductLocation(auckland);
             DOProductLocation chchlocid = Helper_AddProductLocation(christchurch);
 
-            string Policy = CreateKitsetSuper400();
+            string kitsetCode = CreateKitsetSuper400();
 
-            DOProduct PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(Policy);
-            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(Policy, auckland,5,100);
+            DOProduct kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(kitsetCode);
+            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(kitsetCode, auckland,5,100);
             vm.ProcessCommand.Execute(true);
             // This location balance is read after receiving and before selling, so only the sale
             // moves it.
-            DOProductBalance bal = MainVM.CurrentClientHelper.ClientProducts.GetProductBalanceByProductAndLocation(PolicyProduct.ProductID, auklocid.ProductLocationID);
+            DOProductBalance bal = MainVM.CurrentClientHelper.ClientProducts.GetProductBalanceByProductAndLocation(kitsetProduct.ProductID, auklocid.ProductLocationID);
 
-            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(Policy, auckland, 2,150);
+            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(kitsetCode, auckland, 2,150);
             vm2.ProcessCommand.Execute(true);
-            DOProductBalance bal2 = MainVM.CurrentClientHelper.ClientProducts.GetProductBalanceByProductAndLocation(PolicyProduct.ProductID, auklocid.ProductLocationID);
+            DOProductBalance bal2 = MainVM.CurrentClientHelper.ClientProducts.GetProductBalanceByProductAndLocation(kitsetProduct.ProductID, auklocid.ProductLocationID);
 
             Assert.AreEqual(bal.InStockQuantity - 2 , bal2.InStockQuantity);
 
@@ -267,20 +267,20 @@ namespace Mellelix.Tests.Products_Tests
             DOProductLocation auklocid = Helper_AddProductLocation(auckland);
             DOProductLocation chchlocid = Helper_AddProductLocation(christchurch);
 
-            string Policy = CreateKitsetSuper400();
+            string kitsetCode = CreateKitsetSuper400();
 
-            DOProduct PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(Policy);
+            DOProduct kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(kitsetCode);
             // Only sold serial numbers are tracked. Serial entry is therefore driven for the sale
             // and not for the receipt.
-            PolicyProduct.TrackPurchasedSerialNumbers = false;
-            PolicyProduct.TrackSoldSerialNumbers = true;
+            kitsetProduct.TrackPurchasedSerialNumbers = false;
+            kitsetProduct.TrackSoldSerialNumbers = true;
             // The saved product is reassigned so that later lookups use the stored record's ID.
-            PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.SaveProduct(PolicyProduct);
+            kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.SaveProduct(kitsetProduct);
 
-            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(Policy, auckland, 1, 100);
+            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(kitsetCode, auckland, 1, 100);
             vm.ProcessCommand.Execute(true);
 
-            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(Policy, auckland, 1, 250);
+            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(kitsetCode, auckland, 1, 250);
             // Responders are queued before the commands that open dialogs and are used in the
             // order queued. This first one answers the serial number dialog opened by
             // SerialNumberCommand. It adds TEST001 and confirms.
@@ -303,9 +303,9 @@ namespace Mellelix.Tests.Products_Tests
 
             // The serial is looked up by both number and product ID, so a TEST001 under another
             // product does not match.
-            DOProductStockSerial PolicySerial = MainVM.CurrentClientHelper.ClientProducts.GetProductStockSerialBySerialNumberAndProductID("TEST001", PolicyProduct.ProductID);
+            DOProductStockSerial productSerial = MainVM.CurrentClientHelper.ClientProducts.GetProductStockSerialBySerialNumberAndProductID("TEST001", kitsetProduct.ProductID);
 
-            Assert.IsNotNull(PolicySerial);
+            Assert.IsNotNull(productSerial);
 
         }
 
@@ -322,17 +322,17 @@ namespace Mellelix.Tests.Products_Tests
             DOProductLocation auklocid = Helper_AddProductLocation(auckland);
             DOProductLocation chchlocid = Helper_AddProductLocation(christchurch);
 
-            string Policy = CreateKitsetSuper400();
+            string kitsetCode = CreateKitsetSuper400();
 
-            DOProduct PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(Policy);
-            PolicyProduct.TrackPurchasedSerialNumbers = false;
-            PolicyProduct.TrackSoldSerialNumbers = true;
-            PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.SaveProduct(PolicyProduct);
+            DOProduct kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(kitsetCode);
+            kitsetProduct.TrackPurchasedSerialNumbers = false;
+            kitsetProduct.TrackSoldSerialNumbers = true;
+            kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.SaveProduct(kitsetProduct);
 
-            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(Policy, auckland, 1, 100);
+            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(kitsetCode, auckland, 1, 100);
             vm.ProcessCommand.Execute(true);
 
-            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(Policy, auckland, 1, 250);
+            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(kitsetCode, auckland, 1, 250);
             // This uses the same two-responder order as the serial tests above: first the serial
             // dialog, then the confirmation during processing.
             testUIVservice.ShowDialogResultResponders.Enqueue(() =>
@@ -349,11 +349,11 @@ namespace Mellelix.Tests.Products_Tests
             });
             vm2.ProcessCommand.Execute(true);
 
-            DOProductStockSerial PolicySerial = MainVM.CurrentClientHelper.ClientProducts.GetProductStockSerialBySerialNumberAndProductID("TEST001", PolicyProduct.ProductID);
+            DOProductStockSerial productSerial = MainVM.CurrentClientHelper.ClientProducts.GetProductStockSerialBySerialNumberAndProductID("TEST001", kitsetProduct.ProductID);
 
             // The serial lookup must succeed here. A null result would fail with an exception, not
             // an assertion message.
-            Assert.AreEqual(ProductSerialStatus.Sold, PolicySerial.SerialStatus);
+            Assert.AreEqual(ProductSerialStatus.Sold, productSerial.SerialStatus);
 
         }
 
@@ -370,17 +370,17 @@ namespace Mellelix.Tests.Products_Tests
             DOProductLocation auklocid = Helper_AddProductLocation(auckland);
             DOProductLocation chchlocid = Helper_AddProductLocation(christchurch);
 
-            string Policy = CreateKitsetSuper400();
+            string kitsetCode = CreateKitsetSuper400();
 
-            DOProduct PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(Policy);
-            PolicyProduct.TrackPurchasedSerialNumbers = false;
-            PolicyProduct.TrackSoldSerialNumbers = true;
-            PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.SaveProduct(PolicyProduct);
+            DOProduct kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(kitsetCode);
+            kitsetProduct.TrackPurchasedSerialNumbers = false;
+            kitsetProduct.TrackSoldSerialNumbers = true;
+            kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.SaveProduct(kitsetProduct);
 
-            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(Policy, auckland, 1, 100);
+            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(kitsetCode, auckland, 1, 100);
             vm.ProcessCommand.Execute(true);
 
-            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(Policy, auckland, 1, 250);
+            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(kitsetCode, auckland, 1, 250);
             testUIVservice.ShowDialogResultResponders.Enqueue(() =>
             {
                 vm2.AddEditSerialNumbersVM.ManualSerialNumber = "TEST001";
@@ -395,11 +395,11 @@ namespace Mellelix.Tests.Products_Tests
             });
             vm2.ProcessCommand.Execute(true);
 
-            DOProductStockSerial PolicySerial = MainVM.CurrentClientHelper.ClientProducts.GetProductStockSerialBySerialNumberAndProductID("TEST001", PolicyProduct.ProductID);
+            DOProductStockSerial productSerial = MainVM.CurrentClientHelper.ClientProducts.GetProductStockSerialBySerialNumberAndProductID("TEST001", kitsetProduct.ProductID);
 
             // The product ID comes from the product as saved, so it matches the ID used in the
             // lookup.
-            Assert.AreEqual(PolicyProduct.ProductID, PolicySerial.ProductIDRef);
+            Assert.AreEqual(kitsetProduct.ProductID, productSerial.ProductIDRef);
 
         }
 
@@ -426,24 +426,24 @@ namespace Mellelix.Tests.Products_Tests
             // change goes unnoticed.
             Cinch.Mediator.Instance.NotifyColleagues<bool>("Admin.AppSettingsChangedMessage", true);
 
-            string Policy = CreateKitsetSuper400();
+            string kitsetCode = CreateKitsetSuper400();
 
-            DOProduct PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(Policy);
-            PolicyProduct.TrackPurchasedSerialNumbers = false;
-            PolicyProduct.TrackSoldSerialNumbers = true;
+            DOProduct kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.GetProductByProductCode(kitsetCode);
+            kitsetProduct.TrackPurchasedSerialNumbers = false;
+            kitsetProduct.TrackSoldSerialNumbers = true;
             // Latest and average costs are given different values so the asserted unit cost
             // depends on which costing type is in force.
-            PolicyProduct.LatestShippingCost = 20;
-            PolicyProduct.LatestPurchaseCost = 90;
-            PolicyProduct.AverageShippingCost = 25;
-            PolicyProduct.AveragePurchaseCost = 100;
+            kitsetProduct.LatestShippingCost = 20;
+            kitsetProduct.LatestPurchaseCost = 90;
+            kitsetProduct.AverageShippingCost = 25;
+            kitsetProduct.AveragePurchaseCost = 100;
             // The product is saved before receiving so the receipt and sale work from these costs.
-            PolicyProduct = MainVM.CurrentClientHelper.ClientProducts.SaveProduct(PolicyProduct);
+            kitsetProduct = MainVM.CurrentClientHelper.ClientProducts.SaveProduct(kitsetProduct);
 
-            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(Policy, auckland, 1, 100);
+            ReceiveProductsViewModel vm = Helper_ReceiveProductSingleItem(kitsetCode, auckland, 1, 100);
             vm.ProcessCommand.Execute(true);
 
-            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(Policy, auckland, 1, 250);
+            ManualSaleProductsViewModel vm2 = Helper_ManualSaleSingleItem(kitsetCode, auckland, 1, 250);
             testUIVservice.ShowDialogResultResponders.Enqueue(() =>
             {
                 vm2.AddEditSerialNumbersVM.ManualSerialNumber = "TEST001";
@@ -458,12 +458,12 @@ namespace Mellelix.Tests.Products_Tests
             });
             vm2.ProcessCommand.Execute(true);
 
-            DOProductStockSerial PolicySerial = MainVM.CurrentClientHelper.ClientProducts.GetProductStockSerialBySerialNumberAndProductID("TEST001", PolicyProduct.ProductID);
+            DOProductStockSerial productSerial = MainVM.CurrentClientHelper.ClientProducts.GetProductStockSerialBySerialNumberAndProductID("TEST001", kitsetProduct.ProductID);
 
             // The expected 120 results from the average costing type and the cost fields saved
             // above, together with the receipt at 100. Changing any of these changes the expected
             // value.
-            Assert.AreEqual(120.0m, PolicySerial.UnitCost);
+            Assert.AreEqual(120.0m, productSerial.UnitCost);
 
         }
     }

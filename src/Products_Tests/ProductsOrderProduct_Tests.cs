@@ -18,10 +18,10 @@ namespace Mellelix.Tests.Products_Tests
 			// only for the first one.
 			Helper_AddProductLocation(productLocationDescription);
 
-			var productMimeKey1 = "FAN001";
-			var product1 = Helper_AddProduct(productMimeKey1, "USB novelty fan");
+			var productCode1 = "FAN001";
+			var product1 = Helper_AddProduct(productCode1, "USB novelty fan");
 
-			var orderViewModel = Helper_OrderProductSingleItem(productMimeKey1, productLocationDescription, product1);
+			var orderViewModel = Helper_OrderProductSingleItem(productCode1, productLocationDescription, product1);
 			// Processing posts the order, and that is what should put the quantity on order.
 			orderViewModel.ProcessCommand.Execute(true);
 
