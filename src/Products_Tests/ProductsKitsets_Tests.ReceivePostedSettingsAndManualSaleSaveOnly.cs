@@ -469,7 +469,7 @@ namespace Mellelix.Tests.Products_Tests
 
             // A tax group identifier of 0 is treated as none assigned; the saved line must carry a
             // real tax group.
-            Assert.AreNotEqual(0d, (double)transline.TaxGroupID);
+            Assert.AreNotEqual(0d, transline.TaxGroupID);
         }
 
         [TestMethod]
